@@ -40,7 +40,7 @@ public class AudioManager : MonoBehaviour {
 	/// Volume gets a fixed 0.125 boost before the global scale; range 0.5–0.7 at setting 0.8 gives
 	/// 0.5–0.66.
 	/// </summary>
-	public void PlaySound(AudioSource _source, AudioClip _clip, float _pMin, float _pMax, float _vMin, float _vMax, float _pAdd){
+	public void PlaySound(AudioSource _source, AudioClip _clip, float _pMin, float _pMax, float _vMin, float _vMax, float _pAdd = 0){
 		if (_source != null && _clip != null) {
 			_source.pitch = Random.Range (_pMin, _pMax) + _pAdd;
 			float volumeAdd = 0.125f;

@@ -73,7 +73,7 @@ public class CameraScript : MonoBehaviour
 				float camDirRightVal = GameManager.instance.curPlayerAreaEnterType == GameManager.AreaEnterType.Right ? 1.0f : -1.0f;
 				float camDirForwardVal = GameManager.instance.curPlayerAreaEnterType == GameManager.AreaEnterType.Front ? 1.0f : -1.0f;
 				
-				if (GameManager.instance.curPlayerAreaEnterType == GameManager.AreaEnterType.None || GameManager.instance.curPlayerAreaEnterType == GameManager.AreaEnterType.Right)
+				if (GameManager.instance.curPlayerAreaEnterType == GameManager.AreaEnterType.Left || GameManager.instance.curPlayerAreaEnterType == GameManager.AreaEnterType.Right)
 				{
 					camDirForwardVal = 0.0f;
 				}
@@ -201,7 +201,7 @@ public class CameraScript : MonoBehaviour
 		float camDirRightVal = GameManager.instance.curPlayerAreaEnterType == GameManager.AreaEnterType.Right ? -1.0f : 1.0f;
 		float camDirForwardVal = GameManager.instance.curPlayerAreaEnterType == GameManager.AreaEnterType.Front ? -1.0f : 1.0f;	
 
-		if (GameManager.instance.curPlayerAreaEnterType == GameManager.AreaEnterType.Right || GameManager.instance.curPlayerAreaEnterType == GameManager.AreaEnterType.None)
+		if (GameManager.instance.curPlayerAreaEnterType == GameManager.AreaEnterType.Right || GameManager.instance.curPlayerAreaEnterType == GameManager.AreaEnterType.Left)
 		{
 			camDirForwardVal = 0.0f;
 		}

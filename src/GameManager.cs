@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 using TMPro;
 using TMPro.Examples;
 using Ibuprogames.VintageAsset;
@@ -3178,7 +3177,7 @@ public class GameManager : MonoBehaviour
             float inputHTemp = PlayerInput.instance.inputH;
             float inputVTemp = PlayerInput.instance.inputV;
             // Keyboard uses raw axes, so a keypress registers at full value without smoothing.
-            if (PlayerInput.instance.latestInputType == PlayerInput.InputType.MouseAndKeyboard)
+            if (PlayerInput.instance.latestInputType == PlayerInput.InputType.Keyboard)
             {
                 inputHTemp = Input.GetAxisRaw("Horizontal");
                 inputVTemp = Input.GetAxisRaw("Vertical");
@@ -4041,7 +4040,7 @@ public class GameManager : MonoBehaviour
 
         float menuInputHTemp = PlayerInput.instance.inputH;
         float menuInputVTemp = PlayerInput.instance.inputV;
-        if (PlayerInput.instance.latestInputType == PlayerInput.InputType.MouseAndKeyboard)
+        if (PlayerInput.instance.latestInputType == PlayerInput.InputType.Keyboard)
         {
             menuInputHTemp = Input.GetAxisRaw("Horizontal");
             menuInputVTemp = Input.GetAxisRaw("Vertical");

@@ -1,6 +1,5 @@
 using UnityEngine;
 using TMPro;
-using UnityStandardAssets.ImageEffects;
 
 /// <summary>
 /// Feeds the player's health, or sword pressure, to this bar's material every frame as shader
