@@ -1081,6 +1081,8 @@ public class CharacterMotor : MonoBehaviour {
         swordWeaponScript.myWeaponType = _weaponData.myWeaponType;
         swordWeaponScript.myWeaponClass = _weaponData.myWeaponClass;
         swordWeaponScript.uniqueID = _weaponData.uniqueID;
+        swordWeaponScript.improveIndex = _weaponData.improveIndex;
+        swordWeaponScript.nameString = _weaponData.nameString;
         swordWeaponScript.Init(false, playerControlled);
         swordMeshCollider = swordGameObject.GetComponent<MeshCollider>();
         swordRigidbody = swordGameObject.GetComponent<Rigidbody>();
@@ -2070,11 +2072,11 @@ public class CharacterMotor : MonoBehaviour {
                                                             sharpnessFadeAwayIncome = 0.125f;
                                                         }
                                                         // A sword that has lost more durability passes less
-                                                        // pressure to the blocker. With 4 steps and 2 points
+                                                        // pressure to the blocker. With a maximum of 4 and 2 points
                                                         // lost, the incoming factor 0.825 becomes 0.825 * (1
                                                         // - 2/4) = 0.4125.
                                                         float reduceFadeAway = swordWeaponScript.durabilityMax - swordWeaponScript.durabilityCur;
-                                                        sharpnessFadeAwayIncome *= 1f - reduceFadeAway / swordWeaponScript.durabilitySteps;
+                                                        sharpnessFadeAwayIncome *= 1f - reduceFadeAway / swordWeaponScript.durabilityMax;
 
                                                         //
                                                         swordWeaponScript.AddPressure(sharpnessFadeAway);

@@ -1819,7 +1819,7 @@ public class GameManager : MonoBehaviour
 
                                 setEndText = true;
 
-                                if (minutes <= 15 && seconds <= 0 || minutes < 15)
+                                if (hours == 0 && (minutes <= 15 && seconds <= 0 || minutes < 15))
                                 {
                                     AchievementHelper.UnlockAchievement("ACHIEVEMENT_FAST");
                                 }
@@ -3223,6 +3223,7 @@ public class GameManager : MonoBehaviour
             {
                 WeaponData wtttt = playerCharacter.myWeapons[weaponPickIndex];
                 SetupManager.instance.playerKeptWeapon = true;
+                SetupManager.instance.playerWeaponReceiveData = wtttt;
                 playerPickedWeaponData = wtttt;
                 playerPickedWeapon = true;
 
@@ -3989,7 +3990,7 @@ public class GameManager : MonoBehaviour
     void UpdateMenu()
     {
         //update bottom text bar
-        if(inMenu && (curMenuState == MenuState.Paused || (curMenuState == MenuState.Weapons && menuOptionCur == 4)))
+        if(inMenu && (curMenuState == MenuState.Paused || (curMenuState == MenuState.Weapons && menuOptionCur == 3)))
         {
             string whatToDoString = "E - SELECT";
 

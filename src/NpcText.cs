@@ -238,11 +238,11 @@ public class NpcText : MonoBehaviour
                     myTextData[0].Add(new NpcTextData { stringDisplay = "oh!", backMeshIndex = 0, myProgressType = NpcTextData.ProgressType.Time, timerDur = 45, charVisRate = 1 });
                     myTextData[0].Add(new NpcTextData { stringDisplay = "take my money as well..", backMeshIndex = 2, myProgressType = NpcTextData.ProgressType.Time, timerDur = sleepDur, charVisRate = 1 });
                 }
-                if (SetupManager.instance.playerGotWings == true)
+                if (SetupManager.instance.playerGetsWingsFromWoundedBug == true)
                 {
                     myTextData[0].Add(new NpcTextData { stringDisplay = "and..", backMeshIndex = 0, myProgressType = NpcTextData.ProgressType.Time, timerDur = 45, charVisRate = 1 });
-                    // Reaching this line sets playerGotWings. This branch is added only when that
-                    // flag was already true.
+                    // Reaching this line sets playerGotWings. This branch is added only after a death with
+                    // wings, when the wounded bug holds them (playerGetsWingsFromWoundedBug).
                     myTextData[0].Add(new NpcTextData { stringDisplay = "take my wings as well..", backMeshIndex = 2, doUnlockWings = true, myProgressType = NpcTextData.ProgressType.Time, timerDur = 45, charVisRate = 1 });
                 }
 
@@ -1118,9 +1118,6 @@ public class NpcText : MonoBehaviour
                                                         curConversationIndex = 7;
                                                         
                                                         GameManager.instance.playerTookFerry = false;
-
-                                                        //set the other ferry to now be the location basically
-                                                        SetupManager.instance.playerFerryArriveIndex = walkingStickCharacterIndex==1 ? 0 : 1;
                                                     }
                                                     
                                                     // Only the stick marked as the current ferry
@@ -1497,8 +1494,8 @@ public class NpcText : MonoBehaviour
                                                     SetupManager.instance.playerGrabbedWoundedBugWeapon = false;
                                                 }
                                                 // Snail routing after the last line: the opening
-                                                // conversation 0 and the answer conversations 2 and
-                                                // 3 all lead to conversation 1, the leaf check, on
+                                                // conversation 0, the answer conversation 2 and the
+                                                // refusal 4 all lead to conversation 1, the leaf check, on
                                                 // the next talk. Conversation 5 is the agreed deal,
                                                 // so payment of 2 blue leaves happens only when that
                                                 // whole conversation has finished.
@@ -1508,7 +1505,7 @@ public class NpcText : MonoBehaviour
                                                     {
                                                         curConversationIndex = 1;
                                                     }
-                                                    if (curConversationIndex == 2 || curConversationIndex == 3)
+                                                    if (curConversationIndex == 2 || curConversationIndex == 4)
                                                     {
                                                         curConversationIndex = 1;
                                                     }
@@ -1603,6 +1600,7 @@ public class NpcText : MonoBehaviour
                                                         // on arrival without a key press.
                                                         GameManager.instance.InitGoToArea(walkingStickAreaBringTo, walkingStickAreaEnterType, false);
                                                         GameManager.instance.playerTookFerry = true;
+                                                        SetupManager.instance.playerFerryArriveIndex = walkingStickCharacterIndex == 1 ? 0 : 1;
                                                     }
                                                 }
                                                 // These one-shot NPCs record that they were talked

@@ -270,6 +270,7 @@ public class SetupManager : MonoBehaviour
         playerFerryArriveIndex = ProgressManager.instance.curLoadedData.playerFerryArriveIndex;
 
         bossesDefeatedCount = ProgressManager.instance.curLoadedData.bossesDefeatedCount;
+        playerGrabbedGinseng = ProgressManager.instance.curLoadedData.playerGrabbedGinseng;
 
     }
 
