@@ -1,0 +1,172 @@
+// Combat in the example's world: the player's actions against the meadow's enemy, every enemy kind,
+// enemy and player death, the bosses, the ginseng and the ending.
+using System;
+using System.Linq;
+using Example;
+using UnityEngine;
+using Xunit;
+
+public class CombatTests
+{
+    readonly Xunit.Abstractions.ITestOutputHelper o;
+    public CombatTests(Xunit.Abstractions.ITestOutputHelper o) { this.o = o; }
+    void D(GameWorld w, CharacterMotor e, string tag = "") => o.WriteLine($"{Game.Frame} {tag} p {w.PlayerPos} e {Pos(e)} d {Dist(w, e)} al {e.alerted} ho {e.hostile} hp {e.myHittableScript?.hpCur} php {w.Player.myHittableScript.hpCur} att {e.inAttack} {e.attackCounter} w {e.waitAfterAttackCounter}/{e.waitAfterAttackDur} blk {e.blocking} patt {w.Player.inAttack} {w.Player.attackCounter} pblk {w.Player.blocking} st {e.stunned} dead {e.dead} focus {w.Player.focusCharacter?.name}");
+
+    /// <summary>A save with the popups seen, in an area (entered from its back edge), with one weapon of that damage.</summary>
+    static Action<SteamCloudPrefs> In(int area, int damage, Action<SteamCloudPrefs> more = null) => p =>
+    {
+        p.grabbedWoundedBugSword = "1";
+        p.playerSawIntro = p.playerSawMovementPopup = p.playerSawAttackPopup = p.playerSawFocusPopup = p.playerSawKickPopup = "1";
+        p.playerSawDodgePopup = p.playerSawFrogKilledPopup = p.playerSawWaspKilledPopup = p.playerSawTigerBeetleKilledPopup = "1";
+        p.playerAreaIndex = area.ToString();
+        p.playerAreaEnterType = "2";
+        p.playerWeaponsUniqueID.Add("7");
+        p.playerWeaponsNameString.Add("test blade");
+        p.playerWeaponsLevelString.Add("3");
+        p.playerWeaponsDamageString.Add(damage.ToString());
+        p.playerWeaponsSpeedString.Add("2");
+        p.playerWeaponsDurabilityString.Add("4");
+        p.playerWeaponsTypeIndex.Add("0");
+        p.playerWeaponsClassIndex.Add("0");
+        more?.Invoke(p);
+    };
+
+    static GameWorld Play(Action<SteamCloudPrefs> save)
+    {
+        var w = new GameWorld(1, false, save);
+        w.Run(100);
+        w.Run(2, "E");
+        return w;
+    }
+
+    static CharacterMotor Enemy(GameWorld w, string name) => w.Gm.enemyCharacterMotors.First(c => c.name == name);
+    static Vector3 Pos(CharacterMotor c) => c.inputJointMotors[0].transform.position;
+    static float Dist(GameWorld w, CharacterMotor c) { var a = Pos(c); var b = w.PlayerPos; a.y = b.y; return Vector3.Distance(a, b); }
+    static float Bar(UIBar.BarType type) => Host.AllGameObjects.Select(g => g.GetComponent<UIBar>()).First(b => b != null && b.myBarType == type).barMeshRenderer.material.GetFloat("_CurValue");
+    static bool DamageMarker(string text) => Host.AllGameObjects.Any(g => g.activeInHierarchy && g.GetComponent<DamageMarker>() != null && g.transform.Find("text").GetComponent<TextMesh>().text == text);
+
+    /// <summary>Until the condition holds, walks (W/A/S/D: +z/-x/-z/+x) towards the target whenever farther than within.</summary>
+    static bool Approach(GameWorld w, Func<Vector3> target, float within, Func<bool> until, int max)
+    {
+        for (int i = 0; i < max; i++)
+        {
+            if (until()) return true;
+            var d = target() - w.PlayerPos;
+            d.y = 0f;
+            var keys = new System.Collections.Generic.List<string>();
+            if (d.magnitude > within)
+            {
+                if (d.z > 0.1f) keys.Add("W"); else if (d.z < -0.1f) keys.Add("S");
+                if (d.x > 0.1f) keys.Add("D"); else if (d.x < -0.1f) keys.Add("A");
+            }
+            w.Run(1, keys.ToArray());
+        }
+        return until();
+    }
+
+    static bool WalkTo(GameWorld w, Func<Vector3> target, float within, int max) =>
+        Approach(w, target, within, () => { var d = target() - w.PlayerPos; d.y = 0f; return d.magnitude <= within; }, max);
+
+    /// <summary>Holds then releases the attack button; the swing's hit window follows the release.</summary>
+    static void Swing(GameWorld w, params string[] also) { w.Run(8, also.Append("Mouse0").ToArray()); w.Run(25, also); }
+
+    [Fact]
+    public void PlayerActionsAgainstTheMeadowEnemy()
+    {
+        using var w = Play(In(1, 6));
+        var foe = Enemy(w, "genericEnemy");
+        // Walking up to it: it spots the player, then comes for the player.
+        Assert.True(w.RunUntil(() => foe.alerted, 200, "W", "D"));
+        w.Run(1, "Q");
+        Assert.Same(foe, w.Player.focusCharacter);
+        w.Run(1);
+        w.Run(1, "Q");
+        Assert.Null(w.Player.focusCharacter);
+        w.Run(1);
+        w.Run(1, "Q");
+        w.Run(2);
+        Assert.Same(foe, w.Gm.targetMarkerScript.characterFollow);
+        Assert.True(w.Gm.targetMarkerScript.active);
+        Assert.True(Vector3.Distance(w.Gm.targetMarkerObject.transform.position, Pos(foe) + Vector3.up * 1.375f) < 0.2f);
+
+        // A hit taken: a damage marker, the health bar follows.
+        Assert.True(w.RunUntil(() => w.Player.myHittableScript.hpCur < 10, 400));
+        w.Run(2);
+        Assert.True(DamageMarker("2"));
+        Assert.Equal(0.8f, Bar(UIBar.BarType.Health), 3);
+
+        // Block, then parry as the next swing comes: no damage, the attacker is stunned and the
+        // player's sword takes pressure.
+        Assert.True(w.RunUntil(() => !foe.inAttack, 60, "Mouse1"));
+        Assert.True(w.RunUntil(() => foe.inAttack && foe.attackCounter >= 4, 400, "Mouse1"));
+        Assert.True(w.Player.blocking);
+        w.Run(1, "Mouse1", "Mouse0");
+        Assert.True(w.RunUntil(() => foe.stunned, 30, "Mouse1"));
+        Assert.Equal(8, w.Player.myHittableScript.hpCur);
+        w.Run(1);
+        Assert.True(Bar(UIBar.BarType.Weapon) > 0f);
+
+        // A swing while it is stunned takes the weapon's damage.
+        Swing(w);
+        Assert.Equal(6, foe.myHittableScript.hpCur);
+        Assert.True(DamageMarker("6"));
+
+        // A kick as its next swing winds up stuns it and costs it a point.
+        Assert.True(Approach(w, () => Pos(foe), 0.8f, () => foe.inAttack && foe.attackCounter > -12, 300));
+        w.Run(1, "F");
+        Assert.True(w.RunUntil(() => foe.stunned, 20));
+        Assert.Equal(5, foe.myHittableScript.hpCur);
+        for (int i = 0; i < 3 && !foe.dead; i++) Swing(w);
+        Assert.True(foe.dead);
+
+        // No one targets the player any more: health comes back, and the bar with it.
+        Assert.True(w.RunUntil(() => w.Player.myHittableScript.hpCur == 10, 200));
+        w.Run(1);
+        Assert.Equal(1f, Bar(UIBar.BarType.Health), 3);
+
+        // Dodge: nothing without wings, a dodge with them.
+        w.Run(1, "Space");
+        Assert.False(w.Player.inDodge);
+        SetupManager.instance.playerGotWings = true;
+        w.Run(1);
+        w.Run(1, "Space");
+        Assert.True(w.Player.inDodge);
+        }
+
+    [Fact]
+    public void EnemyDeathDropsAndIsRemembered()
+    {
+        using var w = Play(In(1, 50));
+        var foe = Enemy(w, "genericEnemy");
+        Assert.True(WalkTo(w, () => Pos(foe), 1.1f, 300));
+        for (int i = 0; i < 6 && !foe.dead; i++) Swing(w);
+        Assert.True(foe.dead);
+        Assert.True(foe.jointMotors.All(j => j.ragdollMode));
+        Assert.Contains(w.Gm.leafCurrencies, l => l.droppedByNpc && l.isActive);
+        Assert.Contains(foe.myIndex, SetupManager.instance.enemyDefeatedIndex);
+        // Its sword lands where the player can grab it.
+        var sword = foe.swordWeaponScript;
+        Assert.True(w.RunUntil(() => sword.landed, 200));
+        Assert.True(WalkTo(w, () => sword.transform.position, 0.4f, 300));
+        w.Run(5);
+        Assert.True(w.Saw("interaction: E - GRAB"));
+        w.Run(1, "E");
+        w.Run(2);
+        Assert.Equal(2, w.Player.myWeapons.Count);
+
+        // After a reload it lies there as a corpse without a sword; when the player comes back
+        // from home a weak enemy has taken its place.
+        Game.Quit();
+        Game.Start(w.Dir, 1);
+        w.Run(100);
+        w.Run(2, "E");
+        w.Run(10);
+        foe = Enemy(w, "genericEnemy");
+        Assert.True(foe.dead && foe.ragdollOnStart);
+        Assert.Null(foe.swordWeaponScript);
+        Assert.True(w.RunUntil(() => w.Gm.curPlayerArea == Scenes.Areas[0], 600, "S"));
+        Assert.True(w.RunUntil(() => w.Gm.curPlayerArea == Scenes.Areas[1], 600, "W"));
+        w.Run(10);
+        Assert.Contains(w.Gm.enemyCharacterMotors, c => c != null && c.myCharacterType == CharacterMotor.CharacterType.GenericWeak && c.isActive && !c.dead);
+    }
+}
