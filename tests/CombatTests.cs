@@ -169,4 +169,56 @@ public class CombatTests
         w.Run(10);
         Assert.Contains(w.Gm.enemyCharacterMotors, c => c != null && c.myCharacterType == CharacterMotor.CharacterType.GenericWeak && c.isActive && !c.dead);
     }
+
+    [Fact]
+    public void PlayerDeathKeepsAWeapon()
+    {
+        using var w = Play(In(1, 1, p =>
+        {
+            p.playerWeaponsUniqueID.Add("8");
+            p.playerWeaponsNameString.Add("spare blade");
+            p.playerWeaponsLevelString.Add("2");
+            p.playerWeaponsDamageString.Add("4");
+            p.playerWeaponsSpeedString.Add("1");
+            p.playerWeaponsDurabilityString.Add("3");
+            p.playerWeaponsTypeIndex.Add("1");
+            p.playerWeaponsClassIndex.Add("0");
+            p.healthUpgradesIndexGrabbed.Add("0");
+            p.playerGotWings = "1";
+            p.playerGraphicsIndex = "1";
+        }));
+        Assert.Equal(12, w.Player.myHittableScript.hpMax);
+        // The save keeps no improve index: give the spare one as an upgrade would.
+        var spare = w.Player.myWeapons[1];
+        spare.improveIndex = 2;
+        w.Player.myWeapons[1] = spare;
+        var foe = Enemy(w, "genericEnemy");
+        Assert.True(Approach(w, () => Pos(foe), 1f, () => w.Gm.playerDead, 1500));
+        Assert.True(w.RunUntil(() => w.Saw("dead: CHOOSE A WEAPON TO KEEP"), 400));
+        Assert.True(w.Saw("dead: YOU GOT DEFEATED"));
+        Assert.Matches(@"timer: 0m \d+s", string.Join("\n", Game.Log));
+        Assert.Equal("test blade (green)", w.Gm.pickWeaponTextMeshes[0].text);
+        Assert.Equal("spare blade (blue) +2", w.Gm.pickWeaponTextMeshes[1].text);
+        w.Run(2, "DownArrow");
+        w.Run(2);
+        w.Run(2, "UpArrow");
+        w.Run(2);
+        Assert.Equal(0, w.Gm.weaponPickIndex);
+        w.Run(2, "DownArrow");
+        w.Run(2);
+        w.Run(1, "E");
+        Assert.True(w.RunUntil(() => Game.Log.Count(l => l.EndsWith("scene Main")) == 2, 300));
+        w.Run(5);
+
+        var setup = SetupManager.instance;
+        Assert.True(setup.playerKeptWeapon);
+        Assert.Equal("spare blade", setup.playerWeaponReceiveNameString);
+        Assert.Equal(4, setup.playerWeaponReceiveDamage);
+        Assert.Equal(2, setup.playerWeaponReceiveData.improveIndex);
+        Assert.Equal(12, w.Gm.playerHealthMaxCur);
+        Assert.True(setup.playerGetsWingsFromWoundedBug);
+        Assert.NotEqual(1, setup.playerGraphicsIndex);
+        Assert.Equal(0, w.Gm.curPlayerArea.myIndex);
+        Assert.Empty(w.Player.myWeapons);
+    }
 }
