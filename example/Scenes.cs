@@ -62,10 +62,10 @@ namespace Example
             var home = Areas[0];
             gm.playerCharacter = BuildCharacter("Player", null, home.spawnTransformFront.position, CharacterMotor.CharacterType.Player, home, true);
             gm.mainCameraScript.characterFollow = gm.playerCharacter;
-            gm.playerOutroCharacter = BuildCharacter("PlayerOutro", home.transform, new Vector3(-1f, 0f, 3f), CharacterMotor.CharacterType.Player, home, false);
+            gm.playerOutroCharacter = BuildCharacter("PlayerOutro", null, new Vector3(-1f, 0f, 3f), CharacterMotor.CharacterType.Player, home, false);
             gm.playerOutroCharacter.isOutro = true;
             gm.playerOutroCharacter.isFriendly = true;
-            gm.brotherOutroCharacter = BuildCharacter("BrotherOutro", home.transform, new Vector3(1f, 0f, 3f), CharacterMotor.CharacterType.Player, home, false);
+            gm.brotherOutroCharacter = BuildCharacter("BrotherOutro", null, new Vector3(1f, 0f, 3f), CharacterMotor.CharacterType.Player, home, false);
             gm.brotherOutroCharacter.isOutro = true;
             gm.brotherOutroCharacter.isBrother = true;
             gm.brotherOutroCharacter.isFriendly = true;

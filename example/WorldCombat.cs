@@ -59,7 +59,7 @@ namespace Example
             beetle.isDigging = true;
             beetle.hourglassBeetleCollideLayerMask = 1 << WallLayer;
             // A low wall across the middle, between the player's way in and the beetle.
-            var wall = Obj("beetleWall", A[8].transform, new Vector3(0f, 0.75f, 0.25f));
+            var wall = Obj("beetleWall", A[8].transform, new Vector3(0f, 0.75f, -0.5f));
             wall.layer = WallLayer;
             wall.AddComponent<BoxCollider>().size = new Vector3(3f, 1.5f, 0.5f);
         }

@@ -46,14 +46,14 @@ public class CombatTests
     static bool DamageMarker(string text) => Host.AllGameObjects.Any(g => g.activeInHierarchy && g.GetComponent<DamageMarker>() != null && g.transform.Find("text").GetComponent<TextMesh>().text == text);
 
     /// <summary>Until the condition holds, walks (W/A/S/D: +z/-x/-z/+x) towards the target whenever farther than within.</summary>
-    static bool Approach(GameWorld w, Func<Vector3> target, float within, Func<bool> until, int max)
+    static bool Approach(GameWorld w, Func<Vector3> target, float within, Func<bool> until, int max, params string[] also)
     {
         for (int i = 0; i < max; i++)
         {
             if (until()) return true;
             var d = target() - w.PlayerPos;
             d.y = 0f;
-            var keys = new System.Collections.Generic.List<string>();
+            var keys = also.ToList();
             if (d.magnitude > within)
             {
                 if (d.z > 0.1f) keys.Add("W"); else if (d.z < -0.1f) keys.Add("S");
@@ -66,6 +66,30 @@ public class CombatTests
 
     static bool WalkTo(GameWorld w, Func<Vector3> target, float within, int max) =>
         Approach(w, target, within, () => { var d = target() - w.PlayerPos; d.y = 0f; return d.magnitude <= within; }, max);
+
+    /// <summary>
+    /// Targets the foe, then rounds of: close in while it is not swinging or in the air, hold the
+    /// attack while keeping close, release and follow the swing through.
+    /// </summary>
+    static bool Fight(GameWorld w, CharacterMotor foe, int rounds)
+    {
+        for (int i = 0; i < rounds && !foe.dead; i++)
+        {
+            if (w.Player.focusCharacter == null)
+            {
+                w.Run(1);
+                w.Run(1, "Q");
+            }
+            Approach(w, () => Pos(foe), 0.5f, () => !foe.inAttack && !foe.inDodge && Dist(w, foe) < 0.9f, 120);
+            int n = 0;
+            Approach(w, () => Pos(foe), 0.4f, () => ++n > 8, 9, "Mouse0");
+            n = 0;
+            Approach(w, () => Pos(foe), 0.4f, () => ++n > 25 || foe.dead, 26);
+        }
+        // What its death spawns starts on the next frame.
+        w.Run(2);
+        return foe.dead;
+    }
 
     /// <summary>Holds then releases the attack button; the swing's hit window follows the release.</summary>
     static void Swing(GameWorld w, params string[] also) { w.Run(8, also.Append("Mouse0").ToArray()); w.Run(25, also); }
@@ -220,5 +244,54 @@ public class CombatTests
         Assert.NotEqual(1, setup.playerGraphicsIndex);
         Assert.Equal(0, w.Gm.curPlayerArea.myIndex);
         Assert.Empty(w.Player.myWeapons);
+    }
+
+    [Fact]
+    public void FrogLeapsStrikesWithItsTongueAndFalls()
+    {
+        using var w = Play(In(6, 50));
+        var frog = Enemy(w, "frog");
+        Assert.True(w.RunUntil(() => frog.inDodge && Pos(frog).y > 1.5f, 300));
+        Assert.True(w.RunUntil(() => frog.frogAttackWithTongue, 300));
+        Assert.True(w.RunUntil(() => w.Player.myHittableScript.hpCur == 7, 100));
+        Assert.True(Fight(w, frog, 30));
+        Assert.True(SetupManager.instance.playerDefeatedFrog);
+        Assert.Equal(1, SetupManager.instance.bossesDefeatedCount);
+        Assert.True(w.Saw("achievement ACHIEVEMENT_FROGKILLED"));
+        Assert.Contains(w.Gm.leafCurrencies, l => l.droppedByNpc && l.myCurrencyType == LeafCurrency.CurrencyType.Blue);
+    }
+
+    [Fact]
+    public void WaspFliesStingsAndFalls()
+    {
+        using var w = Play(In(7, 50, p => { p.bossesDefeatedCount = "1"; p.defeatedFrog = "1"; }));
+        var wasp = Enemy(w, "wasp");
+        Assert.True(wasp.inDodge && Pos(wasp).y > 1.2f);
+        Assert.True(Approach(w, () => Pos(wasp), 1.5f, () => wasp.hostile, 600));
+        Assert.True(w.RunUntil(() => wasp.waspInSting, 600));
+        Assert.True(w.RunUntil(() => w.Player.myHittableScript.hpCur < 10, 200));
+        Assert.True(Fight(w, wasp, 40));
+        Assert.True(SetupManager.instance.playerDefeatedWasp);
+        Assert.Equal(2, SetupManager.instance.bossesDefeatedCount);
+        Assert.True(w.Saw("achievement ACHIEVEMENT_WASPKILLED"));
+    }
+
+    [Fact]
+    public void BeetleHopsDigsHitsItsWallAndTheThirdBossDropsTheGinseng()
+    {
+        using var w = Play(In(8, 50, p => { p.bossesDefeatedCount = "2"; p.defeatedFrog = p.defeatedWasp = "1"; }));
+        var beetle = Enemy(w, "hourglassBeetle");
+        Assert.True(w.RunUntil(() => beetle.inDodge, 600));
+        Assert.True(w.RunUntil(() => beetle.inDigAttack, 200));
+        // Its dig runs into the wall between it and the player.
+        Assert.True(w.RunUntil(() => beetle.stunned, 200));
+        Assert.Equal(43, beetle.myHittableScript.hpCur);
+        Assert.True(Fight(w, beetle, 40));
+        Assert.True(SetupManager.instance.playerDefeatedTigerBeetle);
+        Assert.Equal(3, SetupManager.instance.bossesDefeatedCount);
+        Assert.True(w.Saw("achievement ACHIEVEMENT_TIGERBEETLEKILLED"));
+        Assert.Single(w.Gm.ginsengScripts);
+        Assert.True(w.RunUntil(() => w.Saw("leaving: I SHOULD GRAB THE GINSENG!"), 300, "S"));
+        Assert.Equal(8, w.Gm.curPlayerArea.myIndex);
     }
 }
