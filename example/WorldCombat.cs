@@ -27,9 +27,11 @@ namespace Example
             Fighter("fly", A[3], new Vector3(1.5f, 0f, 1.5f), CharacterMotor.CharacterType.Fly, 0.2f).isFlying = true;
 
             // After the ginseng only the front exit opens (GameManager 2904), so the way home runs
-            // through the ambush: stream east, whose front edge leads home.
+            // through the ambush: stream east, whose front edge leads home; its left edge (back
+            // to stream west, as the return ferry goes) is where "YOU SHOULD GO HOME!" shows.
             gm.ginsengGoHomeArea = A[4];
             A[4].areaFront = A[0];
+            A[4].areaLeft = A[3];
             // Friendly with the sword put away until "GET THEM!!!" (NpcText 704) turns them.
             var leader = Fighter("antLeader", A[4], new Vector3(0f, 0f, 1.25f), CharacterMotor.CharacterType.Ant, 0.2f);
             var follower = Fighter("antFollower", A[4], new Vector3(0.75f, 0f, 2.25f), CharacterMotor.CharacterType.Ant, 0.2f);
@@ -38,6 +40,8 @@ namespace Example
                 ant.isGinsengAmbush = true;
                 ant.isFriendly = true;
                 ant.hideSword = true;
+                // A spear reaches twice as far (CharacterMotor 1910): ants keep 2 away (2554).
+                ant.overrideWeaponClass = WeaponData.WeaponClass.Spear;
             }
             follower.notActiveAttack = true;
             follower.notActiveAttackLeaderFollow = leader;

@@ -294,4 +294,53 @@ public class CombatTests
         Assert.True(w.RunUntil(() => w.Saw("leaving: I SHOULD GRAB THE GINSENG!"), 300, "S"));
         Assert.Equal(8, w.Gm.curPlayerArea.myIndex);
     }
+
+    [Fact]
+    public void GinsengSendsThePlayerHomeThroughTheAmbush()
+    {
+        int beetleIndex;
+        using (var probe = Play(In(8, 50)))
+            beetleIndex = Enemy(probe, "hourglassBeetle").myIndex;
+        // All three bosses down, the beetle's corpse saved: the ginseng drops from it again.
+        using var w = Play(In(8, 50, p =>
+        {
+            p.bossesDefeatedCount = "3";
+            p.defeatedFrog = p.defeatedWasp = p.defeatedTigerBeetle = "1";
+            p.enemyIndexDefeated.Add(beetleIndex.ToString());
+        }));
+        Assert.True(w.RunUntil(() => w.Gm.ginsengScripts.Count == 1, 30));
+        var ginseng = w.Gm.ginsengScripts[0];
+        Assert.True(Approach(w, () => ginseng.transform.position, 0.3f, () => w.Gm.playerGrabbedGinseng, 400));
+        w.Run(2);
+        Assert.True(w.Player.freeze);
+        Assert.True(w.RunUntil(() => w.Gm.screenOverlayMeshRenderer.material.color.a >= 0.975f, 300));
+        Assert.True(w.RunUntil(() => w.Gm.curPlayerArea == Scenes.Areas[4], 1500));
+        Assert.True(w.Saw("narration: a ginseng root!"));
+        Assert.True(w.Saw("narration: it can be used to brew a nice tea!"));
+        Assert.True(w.Saw("narration: let's go home!"));
+
+        // The ambush: the leader's lines turn both ants on the player, the follower trails it.
+        var leader = w.Gm.ambushLeaderCharacter;
+        var follower = Enemy(w, "antFollower");
+        Assert.True(w.RunUntil(() => w.Saw("npc Ambush AmbushText: GET THEM!!!"), 900));
+        Assert.True(w.Saw("npc Ambush AmbushText: THERE THEY ARE!!!"));
+        Assert.True(leader.hostile && follower.hostile);
+        // With the ginseng the player cannot die.
+        Assert.True(Approach(w, () => Pos(leader), 0.9f, () => w.Player.myHittableScript.hpCur <= 0, 1500));
+        Assert.False(w.Gm.playerDead);
+        var gap = Pos(follower) - Pos(leader);
+        gap.y = 0f;
+        Assert.True(gap.magnitude < 3f);
+        Assert.True(Fight(w, leader, 20));
+        Assert.True(Fight(w, follower, 20));
+
+        // Only the way home is open (the left edge, away from the front band).
+        Assert.True(WalkTo(w, () => new Vector3(-2.5f, 0f, 1f), 0.3f, 600));
+        Assert.True(w.RunUntil(() => w.Saw("leaving: YOU SHOULD GO HOME!"), 400, "A"));
+        w.Run(60, "A");
+        Assert.Equal(4, w.Gm.curPlayerArea.myIndex);
+        Assert.True(WalkTo(w, () => new Vector3(0f, 0f, 1f), 0.3f, 600));
+        Assert.True(w.RunUntil(() => w.Gm.curPlayerArea == Scenes.Areas[0], 900, "W"));
+        Assert.True(w.RunUntil(() => w.Gm.playerInOutro, 300));
+    }
 }
