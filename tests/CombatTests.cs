@@ -343,4 +343,48 @@ public class CombatTests
         Assert.True(w.RunUntil(() => w.Gm.curPlayerArea == Scenes.Areas[0], 900, "W"));
         Assert.True(w.RunUntil(() => w.Gm.playerInOutro, 300));
     }
+
+    /// <summary>The debug outro door (O, GameManager 1863) marks the ginseng taken and sends the player home.</summary>
+    static GameWorld Ending(string globalTimer)
+    {
+        var w = new GameWorld(1, true, In(1, 3, p => p.globalTimer = globalTimer));
+        w.Run(100);
+        w.Run(2, "E");
+        w.Run(10);
+        w.Run(1, "O");
+        Assert.True(w.RunUntil(() => w.Saw("end: thanks for playing!"), 3000));
+        return w;
+    }
+
+    [Fact]
+    public void OutroEndsTheGameAndTheNextStartClearsIt()
+    {
+        using var w = Ending("100");
+        Assert.True(w.Gm.playerInOutro);
+        Assert.True(w.Gm.mainCameraTransform.GetComponent<Camera>().fieldOfView < 55f);
+        Assert.True(w.Saw("npc Outro OutroText: thank you!"));
+        Assert.True(w.Saw("npc Outro OutroText: a bit better!"));
+        Assert.True(w.Saw("achievement ACHIEVEMENT_FINISH"));
+        Assert.Matches(@"end: thanks for playing! \| 1m \d+s", string.Join("\n", Game.Log));
+        Assert.True(w.Saw("achievement ACHIEVEMENT_FAST"));
+        Assert.Contains("\"playerSawOutro\":\"1\"", System.IO.File.ReadAllText(Game.SaveFileName));
+        w.Run(2, "Escape");
+        w.Run(2);
+        Assert.Equal("restart", w.Gm.pausedMenuOptionTexts[1].text);
+
+        Game.Quit();
+        Game.Start(w.Dir, 1);
+        w.Run(100);
+        var save = System.IO.File.ReadAllText(Game.SaveFileName);
+        Assert.Contains("\"playerSawOutro\":\"0\"", save);
+        Assert.Contains("\"playerWeaponsUniqueID\":[]", save);
+    }
+
+    [Fact]
+    public void AnEndingPastAnHourIsNotFast()
+    {
+        using var w = Ending("3900");
+        Assert.Matches(@"end: thanks for playing! \| 1h 5m \d+s", string.Join("\n", Game.Log));
+        Assert.False(w.Saw("ACHIEVEMENT_FAST"));
+    }
 }
