@@ -99,7 +99,11 @@ public class CombatTests
     {
         using var w = Play(In(1, 6));
         var foe = Enemy(w, "genericEnemy");
-        // Walking up to it: it spots the player, then comes for the player.
+        // It roams near its spawn until the player comes close enough to be spotted.
+        var spawn = Pos(foe);
+        Assert.True(w.RunUntil(() => Vector3.Distance(Pos(foe), spawn) > 0.3f, 400));
+        Assert.False(foe.alerted);
+        Assert.True(Vector3.Distance(Pos(foe), spawn) < 3f);
         Assert.True(w.RunUntil(() => foe.alerted, 200, "W", "D"));
         w.Run(1, "Q");
         Assert.Same(foe, w.Player.focusCharacter);
@@ -386,5 +390,35 @@ public class CombatTests
         using var w = Ending("3900");
         Assert.Matches(@"end: thanks for playing! \| 1h 5m \d+s", string.Join("\n", Game.Log));
         Assert.False(w.Saw("ACHIEVEMENT_FAST"));
+    }
+
+    [Fact]
+    public void FlyFliesAndLunges()
+    {
+        using var w = Play(In(3, 50));
+        var fly = Enemy(w, "fly");
+        Assert.True(fly.inDodge && Pos(fly).y > 1.2f);
+        Assert.True(Approach(w, () => Pos(fly), 1.5f, () => fly.hostile, 600));
+        Assert.True(w.RunUntil(() => fly.inAttack && fly.inDodge, 400));
+        Assert.True(w.RunUntil(() => w.Player.myHittableScript.hpCur < 10, 100));
+    }
+
+    [Fact]
+    public void TheGinsengTakenStaysTakenAfterAReload()
+    {
+        int beetleIndex;
+        using (var probe = Play(In(8, 50)))
+            beetleIndex = Enemy(probe, "hourglassBeetle").myIndex;
+        using var w = Play(In(8, 50, p =>
+        {
+            p.bossesDefeatedCount = "3";
+            p.defeatedFrog = p.defeatedWasp = p.defeatedTigerBeetle = p.playerGrabbedGinseng = "1";
+            p.enemyIndexDefeated.Add(beetleIndex.ToString());
+        }));
+        w.Run(30);
+        Assert.True(Enemy(w, "hourglassBeetle").dead);
+        Assert.Empty(w.Gm.ginsengScripts);
+        Assert.True(w.RunUntil(() => w.Gm.curPlayerArea == Scenes.Areas[7], 600, "S"));
+        Assert.False(w.Saw("I SHOULD GRAB THE GINSENG!"));
     }
 }
