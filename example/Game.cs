@@ -24,6 +24,8 @@ namespace Example
         static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
         static InputDevice pad;
         static string lastSave;
+        /// <summary>Each character's last health, for the damage markers and defeats.</summary>
+        static readonly Dictionary<CharacterMotor, int> health = new Dictionary<CharacterMotor, int>();
         static int lastVsync = int.MinValue;
         static float lastAudio = float.NaN, lastMusic = float.NaN;
 
@@ -37,6 +39,7 @@ namespace Example
             pad = null;
             held.Clear();
             shown.Clear();
+            health.Clear();
             Log.Clear();
             lastSave = null;
             lastVsync = int.MinValue;
@@ -175,6 +178,7 @@ namespace Example
                 Show("end", Text(gm.endText));
                 Show("leaves", Text(gm.playerGreenLeafText) + "/" + Text(gm.playerBlueLeafText) + "/" + Text(gm.playerRedLeafText));
                 Show("menu", gm.inMenu ? gm.curMenuState + " " + MenuRows(gm) : "");
+                WatchFighters(gm);
                 foreach (var npc in Scenes.NpcTexts)
                 {
                     if (npc == null || npc.myTextMesh == null) continue;
@@ -197,6 +201,22 @@ namespace Example
                 lastAudio = setup.audioVolume;
                 lastMusic = setup.musicVolume;
                 Print("volume audio " + lastAudio.ToString("0.0", CultureInfo.InvariantCulture) + " music " + lastMusic.ToString("0.0", CultureInfo.InvariantCulture));
+            }
+        }
+
+        /// <summary>A damage marker ("damage NAME N") when a character's health drops, and "defeated NAME" when one seen alive falls.</summary>
+        static void WatchFighters(GameManager gm)
+        {
+            if (gm.characters == null) return;
+            foreach (var c in gm.characters)
+            {
+                // A fallen character's Hittable is destroyed, but its fields stay readable.
+                var h = c != null ? c.myHittableScript : null;
+                if ((object)h == null) continue;
+                bool seen = health.TryGetValue(c, out var old);
+                if (seen && h.hpCur < old) Print("damage " + c.name + " " + (old - h.hpCur));
+                if (seen && c.dead && old > int.MinValue) Print("defeated " + c.name);
+                health[c] = c.dead ? int.MinValue : h.hpCur;
             }
         }
 

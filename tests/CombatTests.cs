@@ -8,9 +8,6 @@ using Xunit;
 
 public class CombatTests
 {
-    readonly Xunit.Abstractions.ITestOutputHelper o;
-    public CombatTests(Xunit.Abstractions.ITestOutputHelper o) { this.o = o; }
-    void D(GameWorld w, CharacterMotor e, string tag = "") => o.WriteLine($"{Game.Frame} {tag} p {w.PlayerPos} e {Pos(e)} d {Dist(w, e)} al {e.alerted} ho {e.hostile} hp {e.myHittableScript?.hpCur} php {w.Player.myHittableScript.hpCur} att {e.inAttack} {e.attackCounter} w {e.waitAfterAttackCounter}/{e.waitAfterAttackDur} blk {e.blocking} patt {w.Player.inAttack} {w.Player.attackCounter} pblk {w.Player.blocking} st {e.stunned} dead {e.dead} focus {w.Player.focusCharacter?.name}");
 
     /// <summary>A save with the popups seen, in an area (entered from its back edge), with one weapon of that damage.</summary>
     static Action<SteamCloudPrefs> In(int area, int damage, Action<SteamCloudPrefs> more = null) => p =>
