@@ -29,7 +29,7 @@ namespace Example
             pm.weaponPartPrefabs = new[] { WeaponPartTemplate(t) };
 
             var weaponMarker = Obj("weaponMarker", t);
-            var text = Obj("text", Obj("content", weaponMarker).transform);
+            var text = Obj("text", Obj("content", weaponMarker));
             text.AddComponent<MeshRenderer>();
             text.AddComponent<TextMeshPro>();
             var wm = weaponMarker.AddComponent<WeaponMarker>();

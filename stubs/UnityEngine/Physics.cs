@@ -8,9 +8,19 @@ namespace UnityEngine
 {
     public class PhysicMaterial : Object { }
 
-    public class Collider : Component
+    public class Collider : Component, ICopyState
     {
         public Collider() { Physics.colliders.Add(this); }
+
+        void ICopyState.CopyStateTo(Component target, Dictionary<Object, Object> map)
+        {
+            var c = (Collider)target;
+            c.enabled = enabled;
+            c.material = material;
+            CopyShape(c);
+        }
+
+        protected virtual void CopyShape(Collider target) { }
         public bool enabled { get; set; } = true;
         public PhysicMaterial material { get; set; }
 
@@ -29,6 +39,8 @@ namespace UnityEngine
         public Vector3 center { get; set; } = Vector3.zero;
         public Vector3 size { get; set; } = Vector3.one;
 
+        protected override void CopyShape(Collider target) { var b = (BoxCollider)target; b.center = center; b.size = size; }
+
         internal override void WorldBox(out Vector3 c, out Vector3 halfExtents, out Quaternion rotation)
         {
             c = transform.TransformPoint(center);
@@ -42,6 +54,8 @@ namespace UnityEngine
     {
         public float radius { get; set; } = 0.5f;
         public Vector3 center { get; set; } = Vector3.zero;
+
+        protected override void CopyShape(Collider target) { var c = (SphereCollider)target; c.radius = radius; c.center = center; }
 
         internal override void WorldBox(out Vector3 c, out Vector3 halfExtents, out Quaternion rotation)
         {
@@ -60,6 +74,8 @@ namespace UnityEngine
         public float radius { get; set; } = 0.5f;
         public float height { get; set; } = 2f;
 
+        protected override void CopyShape(Collider target) { var c = (CharacterController)target; c.radius = radius; c.height = height; }
+
         /// <summary>Moves the transform at once; nothing stops it.</summary>
         public CollisionFlags Move(Vector3 motion)
         {
@@ -75,7 +91,7 @@ namespace UnityEngine
         }
     }
 
-    public class Rigidbody : Component
+    public class Rigidbody : Component, ICopyState
     {
         internal Vector3 force, acceleration, torque;
 
@@ -117,6 +133,13 @@ namespace UnityEngine
             }
         }
 
+        void ICopyState.CopyStateTo(Component target, Dictionary<Object, Object> map)
+        {
+            var b = (Rigidbody)target;
+            b.mass = mass; b.velocity = velocity; b.angularVelocity = angularVelocity; b.drag = drag; b.angularDrag = angularDrag;
+            b.useGravity = useGravity; b.isKinematic = isKinematic; b.constraints = constraints; b.maxAngularVelocity = maxAngularVelocity;
+        }
+
         internal float Mass => mass > 1e-6f ? mass : 1e-6f;
 
         /// <summary>Joints may move it: not kinematic and carrying no enabled CharacterController.</summary>
@@ -131,7 +154,7 @@ namespace UnityEngine
         }
     }
 
-    public class Joint : Component
+    public class Joint : Component, ICopyState
     {
         Vector3 connected;
         bool connectedSet;
@@ -153,6 +176,18 @@ namespace UnityEngine
             set { connected = value; connectedSet = true; }
         }
 
+        void ICopyState.CopyStateTo(Component target, Dictionary<Object, Object> map)
+        {
+            var j = (Joint)target;
+            j.body = body != null && map.TryGetValue(body, out var mapped) ? (Rigidbody)mapped : body;
+            j.anchor = anchor; j.axis = axis; j.autoConfigureConnectedAnchor = autoConfigureConnectedAnchor;
+            j.enableCollision = enableCollision; j.enablePreprocessing = enablePreprocessing;
+            j.connected = connected; j.connectedSet = connectedSet;
+            CopyDrives(j);
+        }
+
+        protected virtual void CopyDrives(Joint target) { }
+
         void AutoConfigure()
         {
             if (gameObject == null) return;
@@ -166,6 +201,8 @@ namespace UnityEngine
     {
         public JointSpring spring { get; set; }
         public bool useSpring { get; set; }
+
+        protected override void CopyDrives(Joint target) { var h = (HingeJoint)target; h.spring = spring; h.useSpring = useSpring; }
     }
 
     public class ConfigurableJoint : Joint
@@ -178,6 +215,13 @@ namespace UnityEngine
         public JointDrive yDrive { get; set; }
         public JointDrive zDrive { get; set; }
         public Vector3 secondaryAxis { get; set; } = Vector3.up;
+
+        protected override void CopyDrives(Joint target)
+        {
+            var c = (ConfigurableJoint)target;
+            c.angularXMotion = angularXMotion; c.angularYMotion = angularYMotion; c.angularZMotion = angularZMotion;
+            c.angularXDrive = angularXDrive; c.xDrive = xDrive; c.yDrive = yDrive; c.zDrive = zDrive; c.secondaryAxis = secondaryAxis;
+        }
     }
 
     public static class Physics
