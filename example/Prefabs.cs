@@ -19,11 +19,11 @@ namespace Example
             int types = Enum.GetValues(typeof(CharacterMotor.CharacterType)).Length;
             int wasp = (int)CharacterMotor.CharacterType.Wasp;
             pm.bodyPrefabs = Templates(types, i => BodyTemplate("body" + i, t, i == wasp));
-            pm.headPrefabs = Templates(types, i => HeadTemplate("head" + i, t));
+            pm.headPrefabs = Templates(types, i => HeadTemplate("head" + i, t, false));
             pm.playerBodyPrefabs = Templates(4, i => BodyTemplate("playerBody" + i, t, false));
-            pm.playerHeadPrefabs = Templates(4, i => HeadTemplate("playerHead" + i, t));
+            pm.playerHeadPrefabs = Templates(4, i => HeadTemplate("playerHead" + i, t, true));
             pm.brotherBodyPrefabs = Templates(4, i => BodyTemplate("brotherBody" + i, t, false));
-            pm.brotherHeadPrefabs = Templates(4, i => HeadTemplate("brotherHead" + i, t));
+            pm.brotherHeadPrefabs = Templates(4, i => HeadTemplate("brotherHead" + i, t, false));
 
             pm.swordPrefabs = new[] { SwordTemplate(t) };
             pm.weaponPartPrefabs = new[] { WeaponPartTemplate(t) };
@@ -83,10 +83,10 @@ namespace Example
                 BuildCharacter("weakGenericEnemy", t, t.position, CharacterMotor.CharacterType.GenericWeak, null, false).gameObject,
             };
 
-            pm.whiteOrbPrefabs = new[] { Obj("whiteOrb", t) };
-            pm.impactParticlesPrefabs = Templates(5, i => Obj("impactParticles" + i, t));
-            pm.stepParticlesPrefabs = new[] { Obj("stepParticles", t) };
-            pm.raindropParticlesPrefabs = new[] { Obj("raindropParticles", t) };
+            pm.whiteOrbPrefabs = new[] { Effect("whiteOrb", t) };
+            pm.impactParticlesPrefabs = Templates(5, i => Effect("impactParticles" + i, t));
+            pm.stepParticlesPrefabs = new[] { Effect("stepParticles", t) };
+            pm.raindropParticlesPrefabs = new[] { Effect("raindropParticles", t) };
             pm.smallTeaCupPrefabs = new[] { Obj("smallTeaCup", t) };
             return pm;
         }
@@ -109,11 +109,49 @@ namespace Example
             return body;
         }
 
-        /// <summary>A head: `base/face`.</summary>
-        static GameObject HeadTemplate(string name, Transform parent)
+        /// <summary>An effect that removes itself after its lifetime.</summary>
+        static GameObject Effect(string name, Transform parent)
+        {
+            var go = Obj(name, parent);
+            go.AddComponent<RemoveSelf>().lifeTime = EffectLifeTime;
+            return go;
+        }
+
+        public const float EffectLifeTime = 1f;
+
+        /// <summary>A head: HeadScript with `base/face` holding two eyes and a mouth (a child per face state) and two antennae.</summary>
+        static GameObject HeadTemplate(string name, Transform parent, bool player)
         {
             var head = Obj(name, parent);
-            Obj("face", Obj("base", head));
+            var face = Obj("face", Obj("base", head)).transform;
+            string[] states = { "Normal", "Combat", "Defeated", "Sad" };
+            var eyes = Obj("eyes", face).transform;
+            foreach (var eye in new[] { "eyeLeft", "eyeRight" })
+            {
+                var e = Obj(eye, eyes).transform;
+                foreach (var state in states) Obj("eye" + state, e);
+            }
+            var mouth = Obj("mouth", face).transform;
+            foreach (var state in states) Obj("mouth" + state, mouth);
+            var antennae = Obj("antennaContainer", face).transform;
+            for (int side = -1; side <= 1; side += 2)
+            {
+                var antenna = Obj(side < 0 ? "antennaLeft" : "antennaRight", antennae, new Vector3(side * 0.3f, 0.5f, 0f));
+                var a = antenna.AddComponent<AntennaScript>();
+                a.baseTransform = antenna.transform;
+                a.midTransform = Obj("mid", antenna).transform;
+                a.tipTransform = Obj("tip", antenna).transform;
+                a.directions = new Vector3(side * 0.1f, 0.3f, 0.1f);
+                var tube = antenna.AddComponent<DrawTubeFromTo>();
+                tube.fromTransform = a.baseTransform;
+                tube.toTransform = a.tipTransform;
+                tube.tubeMaterial = new Material();
+                tube.tubeRadius = 0.02f;
+                tube.tubeCrossSegments = 6;
+            }
+            var script = head.AddComponent<HeadScript>();
+            script.isPlayer = player;
+            script.antennaContainer = antennae;
             return head;
         }
 
