@@ -24,7 +24,7 @@ namespace Example
         static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
         static InputDevice pad;
         static string lastSave;
-        static int lastVsync = int.MinValue;
+        static int lastVsync = int.MinValue, lastStatus = -1;
         static float lastAudio = float.NaN, lastMusic = float.NaN;
 
         public static int Frame => Time.frameCount;
@@ -40,6 +40,7 @@ namespace Example
             Log.Clear();
             lastSave = null;
             lastVsync = int.MinValue;
+            lastStatus = -1;
             lastAudio = lastMusic = float.NaN;
             Debug = debug;
             Directory.CreateDirectory(dataDir);
@@ -182,7 +183,7 @@ namespace Example
                     bool typed = t.Length > 0 && npc.myTextMesh.maxVisibleCharacters >= t.Length;
                     Show("npc " + npc.myTextType + (npc.name != npc.myTextType.ToString() ? " " + npc.name : ""), typed ? t : "");
                 }
-                if (Frame % 60 == 0) Print(Status());
+                if (Frame % 60 == 0 && Frame != lastStatus) { lastStatus = Frame; Print(Status()); }
             }
             var save = SaveFileName != null ? File.ReadAllText(SaveFileName) : null;
             if (save != null && save != lastSave)
@@ -191,8 +192,8 @@ namespace Example
                 lastSave = save;
             }
             if (QualitySettings.vSyncCount != lastVsync) { lastVsync = QualitySettings.vSyncCount; if (Frame > 0) Print("vsync " + lastVsync); }
-            var setup = SetupManager.instance;
-            if (setup != null && (setup.audioVolume != lastAudio || setup.musicVolume != lastMusic))
+            var setup = SetupManager.instance; // its scene is unloaded once "Main" loads; the instance stays readable
+            if ((object)setup != null && (setup.audioVolume != lastAudio || setup.musicVolume != lastMusic))
             {
                 lastAudio = setup.audioVolume;
                 lastMusic = setup.musicVolume;
