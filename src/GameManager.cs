@@ -1644,6 +1644,7 @@ public class GameManager : MonoBehaviour
         supportedResolutions = Screen.resolutions;
 
         UpdateResolution();
+        UpdateVsync();
 
         UpdateAudioVolume();
         UpdateMusicVolume();
