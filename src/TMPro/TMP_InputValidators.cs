@@ -15,9 +15,10 @@ namespace TMPro
         /// <returns>Returns the character that was accepted.</returns>
         public override char Validate(ref string text, ref int pos, char ch)
         {
-            // Only ASCII 0-9 are accepted; the caret moves past the inserted digit.
+            // Only ASCII 0-9 are accepted; the digit is inserted at the caret, which moves past it.
             if (ch >= '0' && ch <= '9')
             {
+                text = text.Insert(pos, ch.ToString());
                 pos += 1;
                 return ch;
             }

@@ -280,6 +280,8 @@ namespace UnityEngine
             Time.time = 0f;
             Time.frameCount = 0;
             Time.deltaTime = FrameTime;
+            Time.fixedDeltaTime = 0.02f;
+            PhysicsStep = dt => Physics.Simulate(dt);
             Input.ResetAll();
             Physics.ResetAll();
         }
