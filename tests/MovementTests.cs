@@ -17,6 +17,7 @@ public class MovementTests
     static GameWorld InArea(int area, Action<SteamCloudPrefs> save = null) =>
         GameWorld.PastIntro(1, p => { p.playerAreaIndex = area.ToString(); save?.Invoke(p); });
 
+    /// <summary>A save in which the wounded bug's sword is taken (so home can be left) and the combat popups were seen.</summary>
     static void Sword(SteamCloudPrefs p)
     {
         p.grabbedWoundedBugSword = "1";
@@ -36,7 +37,7 @@ public class MovementTests
     [Fact]
     public void WalkMovesRelativeToTheCameraOnAlternatingLegsAndTheCameraFollows()
     {
-        using var w = GameWorld.PastIntro();
+        using var w = GameWorld.PastIntro(1, Sword);
         var p = w.Player;
         var inputRef = w.Gm.mainCameraScript.inputRefTransform;
         var pelvis = p.inputJointMotors[0].myTransform;
