@@ -20,11 +20,13 @@ namespace Example
                 bar.matUse = new Material();
             }
 
-            // BuildCharacter arms every enemy with an override weapon (damage 2, durability 4).
-            var generic = Fighter("genericEnemy", A[1], new Vector3(2f, 0f, 2f), CharacterMotor.CharacterType.Generic, 0.25f);
+            // BuildCharacter arms every enemy with an override weapon (damage 2, durability 4). The
+            // meadow's and stream west's foes roam (up to 2 on each axis) in a far corner, so
+            // they spot (2.5) no one on the ways between the spawns and the NPCs.
+            var generic = Fighter("genericEnemy", A[1], new Vector3(5f, 0f, -5f), CharacterMotor.CharacterType.Generic, 0.25f);
             generic.doRespawn = true;
 
-            Fighter("fly", A[3], new Vector3(1.5f, 0f, 1.5f), CharacterMotor.CharacterType.Fly, 0.2f).isFlying = true;
+            Fighter("fly", A[3], new Vector3(4.5f, 0f, 5f), CharacterMotor.CharacterType.Fly, 0.2f).isFlying = true;
 
             // After the ginseng only the front exit opens (GameManager 2904), so the way home runs
             // through the ambush: stream east, whose front edge leads home; its left edge (back

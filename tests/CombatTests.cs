@@ -101,7 +101,7 @@ public class CombatTests
         Assert.True(w.RunUntil(() => Vector3.Distance(Pos(foe), spawn) > 0.3f, 400));
         Assert.False(foe.alerted);
         Assert.True(Vector3.Distance(Pos(foe), spawn) < 3f);
-        Assert.True(w.RunUntil(() => foe.alerted, 200, "W", "D"));
+        Assert.True(Approach(w, () => Pos(foe), 1f, () => foe.alerted, 600));
         w.Run(1, "Q");
         Assert.Same(foe, w.Player.focusCharacter);
         w.Run(1);
@@ -163,9 +163,7 @@ public class CombatTests
     {
         using var w = Play(In(1, 50));
         var foe = Enemy(w, "genericEnemy");
-        Assert.True(WalkTo(w, () => Pos(foe), 1.1f, 300));
-        for (int i = 0; i < 6 && !foe.dead; i++) Swing(w);
-        Assert.True(foe.dead);
+        Assert.True(Fight(w, foe, 10));
         Assert.True(foe.jointMotors.All(j => j.ragdollMode));
         Assert.Contains(w.Gm.leafCurrencies, l => l.droppedByNpc && l.isActive);
         Assert.Contains(foe.myIndex, SetupManager.instance.enemyDefeatedIndex);
