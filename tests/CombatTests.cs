@@ -8,25 +8,43 @@ using Xunit;
 
 public class CombatTests
 {
-
     /// <summary>A save with the popups seen, in an area (entered from its back edge), with one weapon of that damage.</summary>
     static Action<SteamCloudPrefs> In(int area, int damage, Action<SteamCloudPrefs> more = null) => p =>
     {
-        p.grabbedWoundedBugSword = "1";
-        p.playerSawIntro = p.playerSawMovementPopup = p.playerSawAttackPopup = p.playerSawFocusPopup = p.playerSawKickPopup = "1";
-        p.playerSawDodgePopup = p.playerSawFrogKilledPopup = p.playerSawWaspKilledPopup = p.playerSawTigerBeetleKilledPopup = "1";
+        p.grabbedWoundedBugSword = p.playerSawIntro = p.playerSawMovementPopup = p.playerSawAttackPopup = p.playerSawFocusPopup = "1";
+        p.playerSawKickPopup = p.playerSawDodgePopup = p.playerSawFrogKilledPopup = p.playerSawWaspKilledPopup = p.playerSawTigerBeetleKilledPopup = "1";
         p.playerAreaIndex = area.ToString();
         p.playerAreaEnterType = "2";
-        p.playerWeaponsUniqueID.Add("7");
-        p.playerWeaponsNameString.Add("test blade");
-        p.playerWeaponsLevelString.Add("3");
+        Weapon(p, "7", "test blade", damage, "0");
+        more?.Invoke(p);
+    };
+
+    static void Weapon(SteamCloudPrefs p, string id, string name, int damage, string type)
+    {
+        p.playerWeaponsUniqueID.Add(id);
+        p.playerWeaponsNameString.Add(name);
+        p.playerWeaponsLevelString.Add("2");
         p.playerWeaponsDamageString.Add(damage.ToString());
         p.playerWeaponsSpeedString.Add("2");
         p.playerWeaponsDurabilityString.Add("4");
-        p.playerWeaponsTypeIndex.Add("0");
+        p.playerWeaponsTypeIndex.Add(type);
         p.playerWeaponsClassIndex.Add("0");
-        more?.Invoke(p);
-    };
+    }
+
+    /// <summary>All three bosses down, the beetle's corpse saved (its index read from a first start).</summary>
+    static Action<SteamCloudPrefs> BossesDown(string grabbedGinseng)
+    {
+        int beetle;
+        using (var probe = Play(In(8, 50)))
+            beetle = Enemy(probe, "hourglassBeetle").myIndex;
+        return In(8, 50, p =>
+        {
+            p.bossesDefeatedCount = "3";
+            p.defeatedFrog = p.defeatedWasp = p.defeatedTigerBeetle = "1";
+            p.playerGrabbedGinseng = grabbedGinseng;
+            p.enemyIndexDefeated.Add(beetle.ToString());
+        });
+    }
 
     static GameWorld Play(Action<SteamCloudPrefs> save)
     {
@@ -38,7 +56,18 @@ public class CombatTests
 
     static CharacterMotor Enemy(GameWorld w, string name) => w.Gm.enemyCharacterMotors.First(c => c.name == name);
     static Vector3 Pos(CharacterMotor c) => c.inputJointMotors[0].transform.position;
-    static float Dist(GameWorld w, CharacterMotor c) { var a = Pos(c); var b = w.PlayerPos; a.y = b.y; return Vector3.Distance(a, b); }
+    static float Dist(GameWorld w, Vector3 to) { to.y = w.PlayerPos.y; return Vector3.Distance(to, w.PlayerPos); }
+    static void Until(GameWorld w, Func<bool> condition, int max, params string[] controls) => Assert.True(w.RunUntil(condition, max, controls));
+    static int Hp(GameWorld w) => w.Player.myHittableScript.hpCur;
+    static void Tap(GameWorld w, string key) { w.Run(1); w.Run(1, key); }
+    static void SawAll(GameWorld w, params string[] texts) { foreach (var t in texts) Assert.True(w.Saw(t), t); }
+    static void BossDown(GameWorld w, bool flag, int count, string achievement)
+    {
+        Assert.True(flag);
+        Assert.Equal(count, SetupManager.instance.bossesDefeatedCount);
+        Assert.True(w.Saw("achievement ACHIEVEMENT_" + achievement));
+    }
+    static string Log => string.Join("\n", Game.Log);
     static float Bar(UIBar.BarType type) => Host.AllGameObjects.Select(g => g.GetComponent<UIBar>()).First(b => b != null && b.myBarType == type).barMeshRenderer.material.GetFloat("_CurValue");
     static bool DamageMarker(string text) => Host.AllGameObjects.Any(g => g.activeInHierarchy && g.GetComponent<DamageMarker>() != null && g.transform.Find("text").GetComponent<TextMesh>().text == text);
 
@@ -49,9 +78,8 @@ public class CombatTests
         {
             if (until()) return true;
             var d = target() - w.PlayerPos;
-            d.y = 0f;
             var keys = also.ToList();
-            if (d.magnitude > within)
+            if (Dist(w, target()) > within)
             {
                 if (d.z > 0.1f) keys.Add("W"); else if (d.z < -0.1f) keys.Add("S");
                 if (d.x > 0.1f) keys.Add("D"); else if (d.x < -0.1f) keys.Add("A");
@@ -62,22 +90,15 @@ public class CombatTests
     }
 
     static bool WalkTo(GameWorld w, Func<Vector3> target, float within, int max) =>
-        Approach(w, target, within, () => { var d = target() - w.PlayerPos; d.y = 0f; return d.magnitude <= within; }, max);
+        Approach(w, target, within, () => Dist(w, target()) <= within, max);
 
-    /// <summary>
-    /// Targets the foe, then rounds of: close in while it is not swinging or in the air, hold the
-    /// attack while keeping close, release and follow the swing through.
-    /// </summary>
+    /// <summary>Targets the foe; rounds of: close in while it is not swinging nor in the air, hold the attack, release.</summary>
     static bool Fight(GameWorld w, CharacterMotor foe, int rounds)
     {
         for (int i = 0; i < rounds && !foe.dead; i++)
         {
-            if (w.Player.focusCharacter == null)
-            {
-                w.Run(1);
-                w.Run(1, "Q");
-            }
-            Approach(w, () => Pos(foe), 0.5f, () => !foe.inAttack && !foe.inDodge && Dist(w, foe) < 0.9f, 120);
+            if (w.Player.focusCharacter == null) Tap(w, "Q");
+            Approach(w, () => Pos(foe), 0.5f, () => !foe.inAttack && !foe.inDodge && Dist(w, Pos(foe)) < 0.9f, 120);
             int n = 0;
             Approach(w, () => Pos(foe), 0.4f, () => ++n > 8, 9, "Mouse0");
             n = 0;
@@ -89,7 +110,7 @@ public class CombatTests
     }
 
     /// <summary>Holds then releases the attack button; the swing's hit window follows the release.</summary>
-    static void Swing(GameWorld w, params string[] also) { w.Run(8, also.Append("Mouse0").ToArray()); w.Run(25, also); }
+    static void Swing(GameWorld w) { w.Run(8, "Mouse0"); w.Run(25); }
 
     [Fact]
     public void PlayerActionsAgainstTheMeadowEnemy()
@@ -98,36 +119,34 @@ public class CombatTests
         var foe = Enemy(w, "genericEnemy");
         // It roams near its spawn until the player comes close enough to be spotted.
         var spawn = Pos(foe);
-        Assert.True(w.RunUntil(() => Vector3.Distance(Pos(foe), spawn) > 0.3f, 400));
+        Until(w, () => Vector3.Distance(Pos(foe), spawn) > 0.3f, 400);
         Assert.False(foe.alerted);
         Assert.True(Vector3.Distance(Pos(foe), spawn) < 3f);
         Assert.True(Approach(w, () => Pos(foe), 1f, () => foe.alerted, 600));
-        w.Run(1, "Q");
+        Tap(w, "Q");
         Assert.Same(foe, w.Player.focusCharacter);
-        w.Run(1);
-        w.Run(1, "Q");
+        Tap(w, "Q");
         Assert.Null(w.Player.focusCharacter);
-        w.Run(1);
-        w.Run(1, "Q");
+        Tap(w, "Q");
         w.Run(2);
         Assert.Same(foe, w.Gm.targetMarkerScript.characterFollow);
         Assert.True(w.Gm.targetMarkerScript.active);
         Assert.True(Vector3.Distance(w.Gm.targetMarkerObject.transform.position, Pos(foe) + Vector3.up * 1.375f) < 0.2f);
 
         // A hit taken: a damage marker, the health bar follows.
-        Assert.True(w.RunUntil(() => w.Player.myHittableScript.hpCur < 10, 400));
+        Until(w, () => Hp(w) < 10, 400);
         w.Run(2);
         Assert.True(DamageMarker("2"));
         Assert.Equal(0.8f, Bar(UIBar.BarType.Health), 3);
 
         // Block, then parry as the next swing comes: no damage, the attacker is stunned and the
         // player's sword takes pressure.
-        Assert.True(w.RunUntil(() => !foe.inAttack, 60, "Mouse1"));
-        Assert.True(w.RunUntil(() => foe.inAttack && foe.attackCounter >= 4, 400, "Mouse1"));
+        Until(w, () => !foe.inAttack, 60, "Mouse1");
+        Until(w, () => foe.inAttack && foe.attackCounter >= 4, 400, "Mouse1");
         Assert.True(w.Player.blocking);
         w.Run(1, "Mouse1", "Mouse0");
-        Assert.True(w.RunUntil(() => foe.stunned, 30, "Mouse1"));
-        Assert.Equal(8, w.Player.myHittableScript.hpCur);
+        Until(w, () => foe.stunned, 30, "Mouse1");
+        Assert.Equal(8, Hp(w));
         w.Run(1);
         Assert.True(Bar(UIBar.BarType.Weapon) > 0f);
 
@@ -139,24 +158,23 @@ public class CombatTests
         // A kick as its next swing winds up stuns it and costs it a point.
         Assert.True(Approach(w, () => Pos(foe), 0.8f, () => foe.inAttack && foe.attackCounter > -12, 300));
         w.Run(1, "F");
-        Assert.True(w.RunUntil(() => foe.stunned, 20));
+        Until(w, () => foe.stunned, 20);
         Assert.Equal(5, foe.myHittableScript.hpCur);
         for (int i = 0; i < 3 && !foe.dead; i++) Swing(w);
         Assert.True(foe.dead);
 
         // No one targets the player any more: health comes back, and the bar with it.
-        Assert.True(w.RunUntil(() => w.Player.myHittableScript.hpCur == 10, 200));
+        Until(w, () => Hp(w) == 10, 200);
         w.Run(1);
         Assert.Equal(1f, Bar(UIBar.BarType.Health), 3);
 
         // Dodge: nothing without wings, a dodge with them.
-        w.Run(1, "Space");
+        Tap(w, "Space");
         Assert.False(w.Player.inDodge);
         SetupManager.instance.playerGotWings = true;
-        w.Run(1);
-        w.Run(1, "Space");
+        Tap(w, "Space");
         Assert.True(w.Player.inDodge);
-        }
+    }
 
     [Fact]
     public void EnemyDeathDropsAndIsRemembered()
@@ -169,11 +187,11 @@ public class CombatTests
         Assert.Contains(foe.myIndex, SetupManager.instance.enemyDefeatedIndex);
         // Its sword lands where the player can grab it.
         var sword = foe.swordWeaponScript;
-        Assert.True(w.RunUntil(() => sword.landed, 200));
+        Until(w, () => sword.landed, 200);
         Assert.True(WalkTo(w, () => sword.transform.position, 0.4f, 300));
         w.Run(5);
         Assert.True(w.Saw("interaction: E - GRAB"));
-        w.Run(1, "E");
+        Tap(w, "E");
         w.Run(2);
         Assert.Equal(2, w.Player.myWeapons.Count);
 
@@ -187,8 +205,8 @@ public class CombatTests
         foe = Enemy(w, "genericEnemy");
         Assert.True(foe.dead && foe.ragdollOnStart);
         Assert.Null(foe.swordWeaponScript);
-        Assert.True(w.RunUntil(() => w.Gm.curPlayerArea == Scenes.Areas[0], 600, "S"));
-        Assert.True(w.RunUntil(() => w.Gm.curPlayerArea == Scenes.Areas[1], 600, "W"));
+        Until(w, () => w.Gm.curPlayerArea == Scenes.Areas[0], 600, "S");
+        Until(w, () => w.Gm.curPlayerArea == Scenes.Areas[1], 600, "W");
         w.Run(10);
         Assert.Contains(w.Gm.enemyCharacterMotors, c => c != null && c.myCharacterType == CharacterMotor.CharacterType.GenericWeak && c.isActive && !c.dead);
     }
@@ -198,14 +216,7 @@ public class CombatTests
     {
         using var w = Play(In(1, 1, p =>
         {
-            p.playerWeaponsUniqueID.Add("8");
-            p.playerWeaponsNameString.Add("spare blade");
-            p.playerWeaponsLevelString.Add("2");
-            p.playerWeaponsDamageString.Add("4");
-            p.playerWeaponsSpeedString.Add("1");
-            p.playerWeaponsDurabilityString.Add("3");
-            p.playerWeaponsTypeIndex.Add("1");
-            p.playerWeaponsClassIndex.Add("0");
+            Weapon(p, "8", "spare blade", 4, "1");
             p.healthUpgradesIndexGrabbed.Add("0");
             p.playerGotWings = "1";
             p.playerGraphicsIndex = "1";
@@ -217,20 +228,17 @@ public class CombatTests
         w.Player.myWeapons[1] = spare;
         var foe = Enemy(w, "genericEnemy");
         Assert.True(Approach(w, () => Pos(foe), 1f, () => w.Gm.playerDead, 1500));
-        Assert.True(w.RunUntil(() => w.Saw("dead: CHOOSE A WEAPON TO KEEP"), 400));
+        Until(w, () => w.Saw("dead: CHOOSE A WEAPON TO KEEP"), 400);
         Assert.True(w.Saw("dead: YOU GOT DEFEATED"));
-        Assert.Matches(@"timer: 0m \d+s", string.Join("\n", Game.Log));
+        Assert.Matches(@"timer: 0m \d+s", Log);
         Assert.Equal("test blade (green)", w.Gm.pickWeaponTextMeshes[0].text);
         Assert.Equal("spare blade (blue) +2", w.Gm.pickWeaponTextMeshes[1].text);
-        w.Run(2, "DownArrow");
-        w.Run(2);
-        w.Run(2, "UpArrow");
-        w.Run(2);
+        Tap(w, "DownArrow");
+        Tap(w, "UpArrow");
         Assert.Equal(0, w.Gm.weaponPickIndex);
-        w.Run(2, "DownArrow");
-        w.Run(2);
-        w.Run(1, "E");
-        Assert.True(w.RunUntil(() => Game.Log.Count(l => l.EndsWith("scene Main")) == 2, 300));
+        Tap(w, "DownArrow");
+        Tap(w, "E");
+        Until(w, () => Game.Log.Count(l => l.EndsWith("scene Main")) == 2, 300);
         w.Run(5);
 
         var setup = SetupManager.instance;
@@ -250,13 +258,11 @@ public class CombatTests
     {
         using var w = Play(In(6, 50));
         var frog = Enemy(w, "frog");
-        Assert.True(w.RunUntil(() => frog.inDodge && Pos(frog).y > 1.5f, 300));
-        Assert.True(w.RunUntil(() => frog.frogAttackWithTongue, 300));
-        Assert.True(w.RunUntil(() => w.Player.myHittableScript.hpCur == 7, 100));
+        Until(w, () => frog.inDodge && Pos(frog).y > 1.5f, 300);
+        Until(w, () => frog.frogAttackWithTongue, 300);
+        Until(w, () => Hp(w) == 7, 100);
         Assert.True(Fight(w, frog, 30));
-        Assert.True(SetupManager.instance.playerDefeatedFrog);
-        Assert.Equal(1, SetupManager.instance.bossesDefeatedCount);
-        Assert.True(w.Saw("achievement ACHIEVEMENT_FROGKILLED"));
+        BossDown(w, SetupManager.instance.playerDefeatedFrog, 1, "FROGKILLED");
         Assert.Contains(w.Gm.leafCurrencies, l => l.droppedByNpc && l.myCurrencyType == LeafCurrency.CurrencyType.Blue);
     }
 
@@ -267,12 +273,10 @@ public class CombatTests
         var wasp = Enemy(w, "wasp");
         Assert.True(wasp.inDodge && Pos(wasp).y > 1.2f);
         Assert.True(Approach(w, () => Pos(wasp), 1.5f, () => wasp.hostile, 600));
-        Assert.True(w.RunUntil(() => wasp.waspInSting, 600));
-        Assert.True(w.RunUntil(() => w.Player.myHittableScript.hpCur < 10, 200));
+        Until(w, () => wasp.waspInSting, 600);
+        Until(w, () => Hp(w) < 10, 200);
         Assert.True(Fight(w, wasp, 40));
-        Assert.True(SetupManager.instance.playerDefeatedWasp);
-        Assert.Equal(2, SetupManager.instance.bossesDefeatedCount);
-        Assert.True(w.Saw("achievement ACHIEVEMENT_WASPKILLED"));
+        BossDown(w, SetupManager.instance.playerDefeatedWasp, 2, "WASPKILLED");
     }
 
     [Fact]
@@ -280,67 +284,54 @@ public class CombatTests
     {
         using var w = Play(In(8, 50, p => { p.bossesDefeatedCount = "2"; p.defeatedFrog = p.defeatedWasp = "1"; }));
         var beetle = Enemy(w, "hourglassBeetle");
-        Assert.True(w.RunUntil(() => beetle.inDodge, 600));
-        Assert.True(w.RunUntil(() => beetle.inDigAttack, 200));
+        Until(w, () => beetle.inDodge, 600);
+        Until(w, () => beetle.inDigAttack, 200);
         // Its dig runs into the wall between it and the player.
-        Assert.True(w.RunUntil(() => beetle.stunned, 200));
+        Until(w, () => beetle.stunned, 200);
         Assert.Equal(43, beetle.myHittableScript.hpCur);
         Assert.True(Fight(w, beetle, 40));
-        Assert.True(SetupManager.instance.playerDefeatedTigerBeetle);
-        Assert.Equal(3, SetupManager.instance.bossesDefeatedCount);
-        Assert.True(w.Saw("achievement ACHIEVEMENT_TIGERBEETLEKILLED"));
+        BossDown(w, SetupManager.instance.playerDefeatedTigerBeetle, 3, "TIGERBEETLEKILLED");
         Assert.Single(w.Gm.ginsengScripts);
-        Assert.True(w.RunUntil(() => w.Saw("leaving: I SHOULD GRAB THE GINSENG!"), 300, "S"));
+        Until(w, () => w.Saw("leaving: I SHOULD GRAB THE GINSENG!"), 300, "S");
         Assert.Equal(8, w.Gm.curPlayerArea.myIndex);
     }
 
     [Fact]
     public void GinsengSendsThePlayerHomeThroughTheAmbush()
     {
-        int beetleIndex;
-        using (var probe = Play(In(8, 50)))
-            beetleIndex = Enemy(probe, "hourglassBeetle").myIndex;
-        // All three bosses down, the beetle's corpse saved: the ginseng drops from it again.
-        using var w = Play(In(8, 50, p =>
-        {
-            p.bossesDefeatedCount = "3";
-            p.defeatedFrog = p.defeatedWasp = p.defeatedTigerBeetle = "1";
-            p.enemyIndexDefeated.Add(beetleIndex.ToString());
-        }));
-        Assert.True(w.RunUntil(() => w.Gm.ginsengScripts.Count == 1, 30));
+        // The ginseng not yet taken drops again from the beetle's corpse.
+        using var w = Play(BossesDown("0"));
+        Until(w, () => w.Gm.ginsengScripts.Count == 1, 30);
         var ginseng = w.Gm.ginsengScripts[0];
         Assert.True(Approach(w, () => ginseng.transform.position, 0.3f, () => w.Gm.playerGrabbedGinseng, 400));
         w.Run(2);
         Assert.True(w.Player.freeze);
-        Assert.True(w.RunUntil(() => w.Gm.screenOverlayMeshRenderer.material.color.a >= 0.975f, 300));
-        Assert.True(w.RunUntil(() => w.Gm.curPlayerArea == Scenes.Areas[4], 1500));
-        Assert.True(w.Saw("narration: a ginseng root!"));
-        Assert.True(w.Saw("narration: it can be used to brew a nice tea!"));
-        Assert.True(w.Saw("narration: let's go home!"));
+        Until(w, () => w.Gm.screenOverlayMeshRenderer.material.color.a >= 0.975f, 300);
+        Until(w, () => w.Gm.curPlayerArea == Scenes.Areas[4], 1500);
+        SawAll(w, "narration: a ginseng root!", "narration: it can be used to brew a nice tea!", "narration: let's go home!");
 
         // The ambush: the leader's lines turn both ants on the player, the follower trails it.
         var leader = w.Gm.ambushLeaderCharacter;
         var follower = Enemy(w, "antFollower");
-        Assert.True(w.RunUntil(() => w.Saw("npc Ambush AmbushText: GET THEM!!!"), 900));
+        Until(w, () => w.Saw("npc Ambush AmbushText: GET THEM!!!"), 900);
         Assert.True(w.Saw("npc Ambush AmbushText: THERE THEY ARE!!!"));
         Assert.True(leader.hostile && follower.hostile);
         // With the ginseng the player cannot die.
-        Assert.True(Approach(w, () => Pos(leader), 0.9f, () => w.Player.myHittableScript.hpCur <= 0, 1500));
+        Assert.True(Approach(w, () => Pos(leader), 0.9f, () => Hp(w) <= 0, 1500));
         Assert.False(w.Gm.playerDead);
         var gap = Pos(follower) - Pos(leader);
-        gap.y = 0f;
-        Assert.True(gap.magnitude < 3f);
+        Assert.True(gap.x * gap.x + gap.z * gap.z < 9f);
         Assert.True(Fight(w, leader, 20));
         Assert.True(Fight(w, follower, 20));
 
         // Only the way home is open (the left edge, away from the front band).
         Assert.True(WalkTo(w, () => new Vector3(-2.5f, 0f, 1f), 0.3f, 600));
-        Assert.True(w.RunUntil(() => w.Saw("leaving: YOU SHOULD GO HOME!"), 400, "A"));
+        Until(w, () => w.Saw("leaving: YOU SHOULD GO HOME!"), 400, "A");
         w.Run(60, "A");
         Assert.Equal(4, w.Gm.curPlayerArea.myIndex);
         Assert.True(WalkTo(w, () => new Vector3(0f, 0f, 1f), 0.3f, 600));
-        Assert.True(w.RunUntil(() => w.Gm.curPlayerArea == Scenes.Areas[0], 900, "W"));
-        Assert.True(w.RunUntil(() => w.Gm.playerInOutro, 300));
+        Until(w, () => w.Gm.curPlayerArea == Scenes.Areas[0], 900, "W");
+        Until(w, () => w.Gm.playerInOutro, 300);
     }
 
     /// <summary>The debug outro door (O, GameManager 1863) marks the ginseng taken and sends the player home.</summary>
@@ -351,7 +342,7 @@ public class CombatTests
         w.Run(2, "E");
         w.Run(10);
         w.Run(1, "O");
-        Assert.True(w.RunUntil(() => w.Saw("end: thanks for playing!"), 3000));
+        Until(w, () => w.Saw("end: thanks for playing!"), 3000);
         return w;
     }
 
@@ -361,13 +352,10 @@ public class CombatTests
         using var w = Ending("100");
         Assert.True(w.Gm.playerInOutro);
         Assert.True(w.Gm.mainCameraTransform.GetComponent<Camera>().fieldOfView < 55f);
-        Assert.True(w.Saw("npc Outro OutroText: thank you!"));
-        Assert.True(w.Saw("npc Outro OutroText: a bit better!"));
-        Assert.True(w.Saw("achievement ACHIEVEMENT_FINISH"));
-        Assert.Matches(@"end: thanks for playing! \| 1m \d+s", string.Join("\n", Game.Log));
-        Assert.True(w.Saw("achievement ACHIEVEMENT_FAST"));
+        SawAll(w, "npc Outro OutroText: thank you!", "npc Outro OutroText: a bit better!", "achievement ACHIEVEMENT_FINISH", "achievement ACHIEVEMENT_FAST");
+        Assert.Matches(@"end: thanks for playing! \| 1m \d+s", Log);
         Assert.Contains("\"playerSawOutro\":\"1\"", System.IO.File.ReadAllText(Game.SaveFileName));
-        w.Run(2, "Escape");
+        Tap(w, "Escape");
         w.Run(2);
         Assert.Equal("restart", w.Gm.pausedMenuOptionTexts[1].text);
 
@@ -383,7 +371,7 @@ public class CombatTests
     public void AnEndingPastAnHourIsNotFast()
     {
         using var w = Ending("3900");
-        Assert.Matches(@"end: thanks for playing! \| 1h 5m \d+s", string.Join("\n", Game.Log));
+        Assert.Matches(@"end: thanks for playing! \| 1h 5m \d+s", Log);
         Assert.False(w.Saw("ACHIEVEMENT_FAST"));
     }
 
@@ -394,26 +382,18 @@ public class CombatTests
         var fly = Enemy(w, "fly");
         Assert.True(fly.inDodge && Pos(fly).y > 1.2f);
         Assert.True(Approach(w, () => Pos(fly), 1.5f, () => fly.hostile, 600));
-        Assert.True(w.RunUntil(() => fly.inAttack && fly.inDodge, 400));
-        Assert.True(w.RunUntil(() => w.Player.myHittableScript.hpCur < 10, 100));
+        Until(w, () => fly.inAttack && fly.inDodge, 400);
+        Until(w, () => Hp(w) < 10, 100);
     }
 
     [Fact]
     public void TheGinsengTakenStaysTakenAfterAReload()
     {
-        int beetleIndex;
-        using (var probe = Play(In(8, 50)))
-            beetleIndex = Enemy(probe, "hourglassBeetle").myIndex;
-        using var w = Play(In(8, 50, p =>
-        {
-            p.bossesDefeatedCount = "3";
-            p.defeatedFrog = p.defeatedWasp = p.defeatedTigerBeetle = p.playerGrabbedGinseng = "1";
-            p.enemyIndexDefeated.Add(beetleIndex.ToString());
-        }));
+        using var w = Play(BossesDown("1"));
         w.Run(30);
         Assert.True(Enemy(w, "hourglassBeetle").dead);
         Assert.Empty(w.Gm.ginsengScripts);
-        Assert.True(w.RunUntil(() => w.Gm.curPlayerArea == Scenes.Areas[7], 600, "S"));
+        Until(w, () => w.Gm.curPlayerArea == Scenes.Areas[7], 600, "S");
         Assert.False(w.Saw("I SHOULD GRAB THE GINSENG!"));
     }
 }
