@@ -1,5 +1,6 @@
-// The world's fighters and the player's bars: a respawning generic enemy in the meadow, a fly in stream west, the ant
-// ambush in stream east, and the frog, wasp and hourglass beetle bosses with the beetle's wall.
+// The world's fighters and the player's health bar: a respawning generic enemy in the meadow, a fly
+// in stream west, the ant ambush in stream east, and the frog, wasp and hourglass beetle bosses with
+// the beetle's wall.
 // Their save index is the order their Start runs, so they are built in this fixed order.
 using UnityEngine;
 
@@ -10,33 +11,33 @@ namespace Example
         static partial void BuildCombatContent(GameManager gm)
         {
             var A = Areas;
-            // The player's health and weapon pressure bars (UIBar finds the player in Start).
-            foreach (var type in new[] { UIBar.BarType.Health, UIBar.BarType.Weapon })
-            {
-                var bar = Obj(type + "Bar", gm.playerUIObject).AddComponent<UIBar>();
-                bar.myBarType = type;
-                bar.isPlayer = true;
-                bar.barMeshRenderer = Back("bar", bar.transform);
-                bar.matUse = new Material();
-            }
+            // The player's health bar (UIBar finds the player in Start; the weapons part builds the
+            // pressure bar).
+            var bar = Obj("healthBar", gm.playerUIObject).AddComponent<UIBar>();
+            bar.myBarType = UIBar.BarType.Health;
+            bar.isPlayer = true;
+            bar.barMeshRenderer = Back("bar", bar.transform);
+            bar.matUse = new Material();
 
             // BuildCharacter arms every enemy with an override weapon (damage 2, durability 4). The
             // meadow's and stream west's foes roam (up to 2 on each axis) in a far corner, so
             // they spot (2.5) no one on the ways between the spawns and the NPCs.
-            var generic = Fighter("genericEnemy", A[1], new Vector3(5f, 0f, -5f), CharacterMotor.CharacterType.Generic, 0.25f);
+            var generic = Fighter("genericEnemy", A[1], new Vector3(5f, 0f, 5f), CharacterMotor.CharacterType.Generic, 0.25f);
             generic.doRespawn = true;
 
             Fighter("fly", A[3], new Vector3(4.5f, 0f, 5f), CharacterMotor.CharacterType.Fly, 0.2f).isFlying = true;
 
             // After the ginseng only the front exit opens (GameManager 2904), so the way home runs
-            // through the ambush: stream east, whose front edge leads home; its left edge (back
-            // to stream west, as the return ferry goes) is where "YOU SHOULD GO HOME!" shows.
+            // through the ambush: stream east, whose front edge leads home; its back edge (to
+            // stream west, as the return ferry goes) is where "YOU SHOULD GO HOME!" shows.
             gm.ginsengGoHomeArea = A[4];
             A[4].areaFront = A[0];
-            A[4].areaLeft = A[3];
+            A[4].areaBack = A[3];
             // Friendly with the sword put away until "GET THEM!!!" (NpcText 704) turns them.
-            var leader = Fighter("antLeader", A[4], new Vector3(0f, 0f, 1.25f), CharacterMotor.CharacterType.Ant, 0.2f);
-            var follower = Fighter("antFollower", A[4], new Vector3(0.75f, 0f, 2.25f), CharacterMotor.CharacterType.Ant, 0.2f);
+            // On the west side, within 3 of the back spawn (the ambush's reach, NpcText 886) and
+            // away from the dark frog's corner.
+            var leader = Fighter("antLeader", A[4], new Vector3(-1.5f, 0f, 1f), CharacterMotor.CharacterType.Ant, 0.2f);
+            var follower = Fighter("antFollower", A[4], new Vector3(-0.75f, 0f, 2f), CharacterMotor.CharacterType.Ant, 0.2f);
             foreach (var ant in new[] { leader, follower })
             {
                 ant.isGinsengAmbush = true;

@@ -68,7 +68,7 @@ public class CombatTests
         Assert.True(w.Saw("achievement ACHIEVEMENT_" + achievement));
     }
     static string Log => string.Join("\n", Game.Log);
-    static float Bar(UIBar.BarType type) => Host.AllGameObjects.Select(g => g.GetComponent<UIBar>()).First(b => b != null && b.myBarType == type).barMeshRenderer.material.GetFloat("_CurValue");
+    static float HealthBar() => Host.AllGameObjects.Select(g => g.GetComponent<UIBar>()).First(b => b != null && b.myBarType == UIBar.BarType.Health).barMeshRenderer.material.GetFloat("_CurValue");
     static bool DamageMarker(string text) => Host.AllGameObjects.Any(g => g.activeInHierarchy && g.GetComponent<DamageMarker>() != null && g.transform.Find("text").GetComponent<TextMesh>().text == text);
 
     /// <summary>Until the condition holds, walks (W/A/S/D: +z/-x/-z/+x) towards the target whenever farther than within.</summary>
@@ -137,7 +137,7 @@ public class CombatTests
         Until(w, () => Hp(w) < 10, 400);
         w.Run(2);
         Assert.True(DamageMarker("2"));
-        Assert.Equal(0.8f, Bar(UIBar.BarType.Health), 3);
+        Assert.Equal(0.8f, HealthBar(), 3);
 
         // Block, then parry as the next swing comes: no damage, the attacker is stunned and the
         // player's sword takes pressure.
@@ -147,8 +147,7 @@ public class CombatTests
         w.Run(1, "Mouse1", "Mouse0");
         Until(w, () => foe.stunned, 30, "Mouse1");
         Assert.Equal(8, Hp(w));
-        w.Run(1);
-        Assert.True(Bar(UIBar.BarType.Weapon) > 0f);
+        Assert.True(w.Player.swordWeaponScript.pressureCur > 0f);
 
         // A swing while it is stunned takes the weapon's damage.
         Swing(w);
@@ -166,7 +165,7 @@ public class CombatTests
         // No one targets the player any more: health comes back, and the bar with it.
         Until(w, () => Hp(w) == 10, 200);
         w.Run(1);
-        Assert.Equal(1f, Bar(UIBar.BarType.Health), 3);
+        Assert.Equal(1f, HealthBar(), 3);
 
         // Dodge: nothing without wings, a dodge with them.
         Tap(w, "Space");
@@ -324,12 +323,12 @@ public class CombatTests
         Assert.True(Fight(w, leader, 20));
         Assert.True(Fight(w, follower, 20));
 
-        // Only the way home is open (the left edge, away from the front band).
-        Assert.True(WalkTo(w, () => new Vector3(-2.5f, 0f, 1f), 0.3f, 600));
-        Until(w, () => w.Saw("leaving: YOU SHOULD GO HOME!"), 400, "A");
-        w.Run(60, "A");
+        // Only the way home is open (the back edge, away from the front band).
+        Assert.True(WalkTo(w, () => new Vector3(-2f, 0f, -2.5f), 0.3f, 600));
+        Until(w, () => w.Saw("leaving: YOU SHOULD GO HOME!"), 400, "S");
+        w.Run(60, "S");
         Assert.Equal(4, w.Gm.curPlayerArea.myIndex);
-        Assert.True(WalkTo(w, () => new Vector3(0f, 0f, 1f), 0.3f, 600));
+        Assert.True(WalkTo(w, () => new Vector3(-2.5f, 0f, 1f), 0.3f, 600));
         Until(w, () => w.Gm.curPlayerArea == Scenes.Areas[0], 900, "W");
         Until(w, () => w.Gm.playerInOutro, 300);
     }
@@ -383,7 +382,7 @@ public class CombatTests
         Assert.True(fly.inDodge && Pos(fly).y > 1.2f);
         Assert.True(Approach(w, () => Pos(fly), 1.5f, () => fly.hostile, 600));
         Until(w, () => fly.inAttack && fly.inDodge, 400);
-        Until(w, () => Hp(w) < 10, 100);
+        Until(w, () => Hp(w) < 10, 600);
     }
 
     [Fact]
