@@ -34,10 +34,10 @@ namespace Example
             A[4].areaFront = A[0];
             A[4].areaBack = A[3];
             // Friendly with the sword put away until "GET THEM!!!" (NpcText 704) turns them.
-            // On the west side, within 3 of the back spawn (the ambush's reach, NpcText 886) and
-            // away from the dark frog's corner.
-            var leader = Fighter("antLeader", A[4], new Vector3(-1.5f, 0f, 1f), CharacterMotor.CharacterType.Ant, 0.2f);
-            var follower = Fighter("antFollower", A[4], new Vector3(-0.75f, 0f, 2f), CharacterMotor.CharacterType.Ant, 0.2f);
+            // Back and west, within 3 of the back spawn (the ambush's reach, NpcText 886), so the
+            // fight stays off the way home and away from the dark frog's corner.
+            var leader = Fighter("antLeader", A[4], new Vector3(-1.5f, 0f, -3.5f), CharacterMotor.CharacterType.Ant, 0.2f);
+            var follower = Fighter("antFollower", A[4], new Vector3(-0.75f, 0f, -4.5f), CharacterMotor.CharacterType.Ant, 0.2f);
             foreach (var ant in new[] { leader, follower })
             {
                 ant.isGinsengAmbush = true;

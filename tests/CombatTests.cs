@@ -323,7 +323,10 @@ public class CombatTests
         Assert.True(Fight(w, leader, 20));
         Assert.True(Fight(w, follower, 20));
 
-        // Only the way home is open (the back edge, away from the front band).
+        // Only the way home is open (the back edge, away from the front band); a talk the chase
+        // may have started (the dark frog's) is answered no.
+        for (int i = 0; i < 100 && w.Gm.playerInMonologue; i++)
+            Tap(w, w.Gm.interactionText.text.Contains("N - NO") ? "N" : "E");
         Assert.True(WalkTo(w, () => new Vector3(-2f, 0f, -2.5f), 0.3f, 600));
         Until(w, () => w.Saw("leaving: YOU SHOULD GO HOME!"), 400, "S");
         w.Run(60, "S");
