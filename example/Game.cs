@@ -176,6 +176,7 @@ namespace Example
                 Show("end", Text(gm.endText));
                 Show("leaves", Text(gm.playerGreenLeafText) + "/" + Text(gm.playerBlueLeafText) + "/" + Text(gm.playerRedLeafText));
                 Show("menu", gm.inMenu ? gm.curMenuState + " " + MenuRows(gm) : "");
+                Show("weapon marker", WeaponMarkerText());
                 foreach (var npc in Scenes.NpcTexts)
                 {
                     if (npc == null || npc.myTextMesh == null) continue;
@@ -214,12 +215,29 @@ namespace Example
             }
             if (rows == null) return "";
             var parts = new List<string>();
+            int cur = -1;
             for (int i = 0; i < rows.Count; i++)
             {
                 bool sel = duals != null && i < duals.Count && duals[i] != null && duals[i].curColType == VertexColorDual.ColType.Selected;
+                if (sel) cur = i;
                 parts.Add((sel ? "> " : "") + rows[i].text);
             }
-            return "[" + string.Join(" | ", parts) + "]";
+            string rowsText = "[" + string.Join(" | ", parts) + "]";
+            // The weapons menu shows the highlighted weapon's level and stats under its row.
+            if (gm.curMenuState == GameManager.MenuState.Weapons && cur >= 0 && cur < gm.weaponsMenuLevelTexts.Count && gm.weaponsMenuLevelTexts[cur].text != "")
+                rowsText += " " + gm.weaponsMenuLevelTexts[cur].text + " " + gm.weaponsMenuStatsTexts[cur].text;
+            return rowsText;
+        }
+
+        /// <summary>The text of the weapon marker that shows one (the player stands by a landed weapon).</summary>
+        static string WeaponMarkerText()
+        {
+            foreach (var go in Host.AllGameObjects)
+            {
+                var marker = go.GetComponent<WeaponMarker>();
+                if (marker != null && marker.myTextMesh != null && go.activeInHierarchy && marker.myTextMesh.text != "") return marker.myTextMesh.text;
+            }
+            return "";
         }
 
         public static string Status()

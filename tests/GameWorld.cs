@@ -7,11 +7,12 @@ using UnityEngine;
 
 public sealed class GameWorld : IDisposable
 {
-    public readonly string Dir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+    public readonly string Dir;
 
-    /// <summary>Starts the game; prepare may write a save file into the data folder first.</summary>
-    public GameWorld(int seed = 1, bool debug = false, Action<SteamCloudPrefs> save = null)
+    /// <summary>Starts the game; prepare may write a save file into the data folder first; dir reuses a data folder.</summary>
+    public GameWorld(int seed = 1, bool debug = false, Action<SteamCloudPrefs> save = null, string dir = null)
     {
+        Dir = dir ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(Dir);
         if (save != null)
         {
