@@ -13,11 +13,11 @@ namespace Example
             var start = DroppedWeapon("startSword", Areas[0], new Vector3(0f, 1f, 0f));
             start.isReceiveWeapon = true;
 
-            var oldBug = DroppedWeapon("oldBugSword", Areas[2], new Vector3(1.5f, 1f, 0f));
+            var oldBug = DroppedWeapon("oldBugSword", Areas[2], new Vector3(2.5f, 1f, 2.5f));
             oldBug.isOldBugSword = true;
             SetStats(oldBug, "old needle", 3, 5, 3, 4, 0, WeaponData.WeaponType.Blue);
 
-            var darkFrog = DroppedWeapon("darkFrogBlade", Areas[4], new Vector3(-1.5f, 1f, 0f));
+            var darkFrog = DroppedWeapon("darkFrogBlade", Areas[4], new Vector3(-2.5f, 1f, 2.5f));
             darkFrog.isDarkFrogSword = true;
             SetStats(darkFrog, "dark fang", 4, 7, 2, 4, 1, WeaponData.WeaponType.Purple);
 

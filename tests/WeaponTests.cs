@@ -194,8 +194,7 @@ public class WeaponTests
         Assert.True(again.Saw("leaves: 1/1/1"));
         Assert.Equal(1, again.Gm.curPlayerArea.myIndex);
         Assert.Equal(3, All<LeafCurrency>().Count(l => !l.isActive));
-        WalkTo(again, new Vector3(-1.25f, 0f, -1.5f));
-        WalkTo(again, new Vector3(-3.25f, 0f, -1.5f));
+        Assert.True(WalkTo(again, new Vector3(-3.25f, 0f, -1.5f)));
         Assert.Equal(3, SetupManager.instance.playerGreenLeafCount + SetupManager.instance.playerBlueLeafCount + SetupManager.instance.playerRedLeafCount);
     }
 
@@ -249,7 +248,11 @@ public class WeaponTests
     [Fact]
     public void SavedWeapons_AreRebuiltInThePlayersHandsWithTheirName()
     {
-        using var w = Play(save: p => p.playerSawAttackPopup = "1");
+        using var w = Play(save: p =>
+        {
+            p.playerSawAttackPopup = "1";
+            Weapon(p, "old needle", 3, 5, 3, 2, WeaponData.WeaponType.Blue);
+        });
         var start = Lying("bamboo blade");
         Assert.True(w.RunUntil(() => start.landed, 200));
         Assert.True(WalkTo(w, start.transform.position, 0.6f));
@@ -258,10 +261,25 @@ public class WeaponTests
         Game.Quit();
 
         using var again = Play(dir: w.Dir);
-        Assert.Equal("bamboo blade", again.Player.myWeapons.Single().nameString);
-        Assert.Equal(0, again.Player.weaponEquippedIndex);
+        Assert.Equal(new[] { "old needle", "bamboo blade" }, again.Player.myWeapons.Select(d => d.nameString));
+        Assert.Equal(1, again.Player.weaponEquippedIndex);
         Assert.Equal("bamboo blade", again.Player.swordWeaponScript.nameString);
         Assert.Equal(3, again.Player.swordWeaponScript.damage);
+    }
+
+    [Fact]
+    public void UnpaidSword_ShowsNoStatsAndCannotBeGrabbed()
+    {
+        using var w = Play(save: p => p.playerAreaIndex = "2");
+        var sword = Lying("old needle");
+        Assert.True(w.RunUntil(() => sword.landed, 200));
+        Assert.True(WalkTo(w, sword.transform.position, 0.5f));
+        w.Run(2, "E");
+        w.Run(5);
+        Assert.False(w.Saw("weapon marker:"));
+        Assert.False(w.Saw("E - GRAB"));
+        Assert.Empty(w.Player.myWeapons);
+        Assert.True(sword != null);
     }
 
     [Fact]
