@@ -176,6 +176,7 @@ namespace Example
                 Show("end", Text(gm.endText));
                 Show("leaves", Text(gm.playerGreenLeafText) + "/" + Text(gm.playerBlueLeafText) + "/" + Text(gm.playerRedLeafText));
                 Show("menu", gm.inMenu ? gm.curMenuState + " " + MenuRows(gm) : "");
+                Show("weapon stats", WeaponStats(gm));
                 Show("weapon marker", WeaponMarkerText());
                 foreach (var npc in Scenes.NpcTexts)
                 {
@@ -215,18 +216,22 @@ namespace Example
             }
             if (rows == null) return "";
             var parts = new List<string>();
-            int cur = -1;
             for (int i = 0; i < rows.Count; i++)
             {
                 bool sel = duals != null && i < duals.Count && duals[i] != null && duals[i].curColType == VertexColorDual.ColType.Selected;
-                if (sel) cur = i;
                 parts.Add((sel ? "> " : "") + rows[i].text);
             }
-            string rowsText = "[" + string.Join(" | ", parts) + "]";
-            // The weapons menu shows the highlighted weapon's level and stats under its row.
-            if (gm.curMenuState == GameManager.MenuState.Weapons && cur >= 0 && cur < gm.weaponsMenuLevelTexts.Count && gm.weaponsMenuLevelTexts[cur].text != "")
-                rowsText += " " + gm.weaponsMenuLevelTexts[cur].text + " " + gm.weaponsMenuStatsTexts[cur].text;
-            return rowsText;
+            return "[" + string.Join(" | ", parts) + "]";
+        }
+
+        /// <summary>The weapons menu's level and stats of the highlighted weapon (shown under its row).</summary>
+        static string WeaponStats(GameManager gm)
+        {
+            if (!gm.inMenu || gm.curMenuState != GameManager.MenuState.Weapons || gm.weaponsMenuVertexColorDuals == null) return "";
+            for (int i = 0; i < gm.weaponsMenuLevelTexts.Count && i < gm.weaponsMenuVertexColorDuals.Count; i++)
+                if (gm.weaponsMenuVertexColorDuals[i].curColType == VertexColorDual.ColType.Selected && gm.weaponsMenuLevelTexts[i].text != "")
+                    return gm.weaponsMenuLevelTexts[i].text + " " + gm.weaponsMenuStatsTexts[i].text;
+            return "";
         }
 
         /// <summary>The text of the weapon marker that shows one (the player stands by a landed weapon).</summary>

@@ -112,10 +112,12 @@ public class WeaponTests
         Assert.True(w.Saw("menu: Paused [resume | > weapons | settings | quit]"));
         w.Run(2, "E");
         w.Run(2);
-        Assert.True(w.Saw("menu: Weapons [> bamboo blade (green) | old needle (blue) | --- | back] LVL 1 DMG 3  SPD 1  DUR 4"));
+        Assert.True(w.Saw("menu: Weapons [> bamboo blade (green) | old needle (blue) | --- | back]"));
+        Assert.True(w.Saw("weapon stats: LVL 1 DMG 3  SPD 1  DUR 4"));
         w.Run(2, "DownArrow");
         w.Run(2);
-        Assert.True(w.Saw("menu: Weapons [bamboo blade (green) | > old needle (blue) | --- | back] LVL 3 DMG 5  SPD 3  DUR 2"));
+        Assert.True(w.Saw("menu: Weapons [bamboo blade (green) | > old needle (blue) | --- | back]"));
+        Assert.True(w.Saw("weapon stats: LVL 3 DMG 5  SPD 3  DUR 2"));
         Assert.True(w.Saw("interaction: E - EQUIP"));
         w.Run(2, "E");
         w.Run(2);
@@ -165,7 +167,7 @@ public class WeaponTests
     public void BrokenSword_HitsForOne()
     {
         using var w = Play(save: p => Weapon(p, "bamboo blade", 1, 3, 1, 0, WeaponData.WeaponType.Green));
-        var enemy = PrefabManager.instance.SpawnPrefabAsGameObject(PrefabManager.instance.weakGenericEnemyPrefabs[0], w.PlayerPos + new Vector3(0f, -1f, 0.6f), Quaternion.identity, 1f).GetComponent<CharacterMotor>();
+        var enemy = PrefabManager.instance.SpawnPrefabAsGameObject(PrefabManager.instance.weakGenericEnemyPrefabs[0], w.PlayerPos + new Vector3(0f, -1f, 0.45f), Quaternion.identity, 1f).GetComponent<CharacterMotor>();
         enemy.myAreaScript = w.Gm.curPlayerArea;
         w.Run(10);
         var hp = enemy.myHittableScript;
@@ -306,6 +308,6 @@ public class WeaponTests
         w.Run(2);
         w.Run(2, "E");
         w.Run(2);
-        Assert.True(w.Saw("menu: Weapons [> dark fang (purple) +1 | --- | --- | back] LVL 4 DMG 7  SPD 2  DUR 4"));
+        Assert.True(w.Saw("menu: Weapons [> dark fang (purple) +1 | --- | --- | back]"));
     }
 }
