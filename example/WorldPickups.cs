@@ -21,13 +21,13 @@ namespace Example
             darkFrog.isDarkFrogSword = true;
             SetStats(darkFrog, "dark fang", 4, 7, 2, 4, 1, WeaponData.WeaponType.Purple);
 
-            // Their save index is the order their Start runs: build them in this order, after the
-            // meadow's back spawn (where the player comes in from home).
+            // Their save index is the order their Start runs: build them in this order. They lie
+            // in the meadow's back corners, off the ways between its spawns.
             var meadow = Areas[1];
-            Leaf("leafGreen", meadow, new Vector3(-1.25f, 0.3f, -1.5f), LeafCurrency.CurrencyType.Green);
-            Leaf("leafBlue", meadow, new Vector3(-2.25f, 0.3f, -1.5f), LeafCurrency.CurrencyType.Blue);
-            Leaf("leafRed", meadow, new Vector3(-3.25f, 0.3f, -1.5f), LeafCurrency.CurrencyType.Red);
-            var flower = Obj("healthUpgrade", meadow.transform, new Vector3(1.5f, 0.5f, -1.5f));
+            Leaf("leafGreen", meadow, new Vector3(-3f, 0.3f, -3f), LeafCurrency.CurrencyType.Green);
+            Leaf("leafBlue", meadow, new Vector3(-3.75f, 0.3f, -3f), LeafCurrency.CurrencyType.Blue);
+            Leaf("leafRed", meadow, new Vector3(-4.5f, 0.3f, -3f), LeafCurrency.CurrencyType.Red);
+            var flower = Obj("healthUpgrade", meadow.transform, new Vector3(3f, 0.5f, -3f));
             Obj("content", flower);
             flower.AddComponent<HealthUpgrade>().myAreaScript = meadow;
 

@@ -186,7 +186,8 @@ public class WeaponTests
     {
         using var w = Play(save: InMeadow);
         Assert.True(w.Saw("leaves: 0/0/0"));
-        Assert.True(WalkTo(w, new Vector3(-3.25f, 0f, -1.5f)));
+        Assert.True(WalkTo(w, new Vector3(-3f, 0f, -3f)));
+        Assert.True(WalkTo(w, new Vector3(-4.5f, 0f, -3f)));
         w.Run(5);
         Assert.True(w.Saw("leaves: 1/0/0"));
         Assert.True(w.Saw("leaves: 1/1/1"));
@@ -196,7 +197,8 @@ public class WeaponTests
         Assert.True(again.Saw("leaves: 1/1/1"));
         Assert.Equal(1, again.Gm.curPlayerArea.myIndex);
         Assert.Equal(3, All<LeafCurrency>().Count(l => !l.isActive));
-        Assert.True(WalkTo(again, new Vector3(-3.25f, 0f, -1.5f)));
+        Assert.True(WalkTo(again, new Vector3(-3f, 0f, -3f)));
+        Assert.True(WalkTo(again, new Vector3(-4.5f, 0f, -3f)));
         Assert.Equal(3, SetupManager.instance.playerGreenLeafCount + SetupManager.instance.playerBlueLeafCount + SetupManager.instance.playerRedLeafCount);
     }
 
@@ -209,7 +211,7 @@ public class WeaponTests
             Weapon(p, "bamboo blade", 1, 3, 1, 4, WeaponData.WeaponType.Green);
         });
         w.Player.myHittableScript.hpCur = 4;
-        Assert.True(WalkTo(w, new Vector3(1.5f, 0f, -1.5f)));
+        Assert.True(WalkTo(w, new Vector3(3f, 0f, -3f)));
         Assert.Equal(12, w.Player.myHittableScript.hpMax);
         Assert.Equal(12, w.Player.myHittableScript.hpCur);
         Assert.True(w.RunUntil(() => w.Saw("popup: you found a nice flower! | MAX HEALTH increased by 2!"), 200));
@@ -242,7 +244,7 @@ public class WeaponTests
         });
         Assert.Equal(26, w.Player.myHittableScript.hpMax);
         Assert.False(w.Saw("achievement"));
-        Assert.True(WalkTo(w, new Vector3(1.5f, 0f, -1.5f)));
+        Assert.True(WalkTo(w, new Vector3(3f, 0f, -3f)));
         Assert.Equal(28, w.Player.myHittableScript.hpMax);
         Assert.True(w.Saw("achievement ACHIEVEMENT_FLOWERS"));
     }
