@@ -126,58 +126,84 @@ public class WeaponTests
         Assert.Equal(2, w.Player.swordWeaponScript.durabilityCur);
     }
 
-    [Fact]
-    public void WearAndBreak_PressureEasesBreaksAPieceAndShowsThePopupOnce()
+    /// <summary>A save with a quick sword of that durability in hand and the combat popups seen.</summary>
+    static Action<SteamCloudPrefs> InFight(int durability) => p =>
     {
-        using var w = Play(save: p => Weapon(p, "bamboo blade", 1, 3, 1, 4, WeaponData.WeaponType.Green));
+        p.playerSawAttackPopup = "1";
+        p.playerSawFocusPopup = "1";
+        Weapon(p, "bamboo blade", 1, 3, 9, durability, WeaponData.WeaponType.Green);
+    };
+
+    /// <summary>A weak enemy just in front of the player, in the player's area.</summary>
+    static CharacterMotor Enemy(GameWorld w)
+    {
+        var enemy = PrefabManager.instance.SpawnPrefabAsGameObject(PrefabManager.instance.weakGenericEnemyPrefabs[0], w.PlayerPos + new Vector3(0f, -1f, 0.45f), Quaternion.identity, 1f).GetComponent<CharacterMotor>();
+        enemy.myAreaScript = w.Gm.curPlayerArea;
+        return enemy;
+    }
+
+    /// <summary>Swings at the enemy (an attack goes off when the button is let go), keeping close, until the condition holds.</summary>
+    static bool Fight(GameWorld w, CharacterMotor enemy, Func<bool> until, int max)
+    {
+        for (int i = 0; i < max; i++)
+        {
+            if (until()) return true;
+            var d = enemy.inputJointMotors[0].transform.position - w.PlayerPos;
+            var keys = new List<string>();
+            if (i % 14 < 2) keys.Add("Mouse0");
+            if (Mathf.Abs(d.x) > 0.4f) keys.Add(d.x > 0 ? "D" : "A");
+            if (Mathf.Abs(d.z) > 0.4f) keys.Add(d.z > 0 ? "W" : "S");
+            w.Run(1, keys.ToArray());
+        }
+        return until();
+    }
+
+    [Fact]
+    public void WearAndBreak_BlockedBlowsPressBothSwordsUntilAPieceBreaks()
+    {
+        using var w = Play(save: InFight(4));
+        var enemy = Enemy(w);
+        enemy.blockChance = 1f;
+        w.Run(10);
         var sword = w.Player.swordWeaponScript;
         var bar = All<UIBar>().Single(b => b.myBarType == UIBar.BarType.Weapon).barMeshRenderer.material;
-        // Pressure as a blocked or clashing blow adds it (CharacterMotor 2082).
-        sword.AddPressure(0.5f);
-        w.Run(20);
-        Assert.Equal(0.5f, sword.pressureCur);
-        Assert.Equal(0.5f, bar.GetFloat("_CurValue"));
+        Assert.True(Fight(w, enemy, () => sword.pressureCur > 0f, 200));
+        Assert.True(enemy.swordWeaponScript.pressureCur > 0f);
+        float pressure = sword.pressureCur;
+        w.Run(18);
+        Assert.Equal(pressure, sword.pressureCur);
+        Assert.Equal(pressure, bar.GetFloat("_CurValue"));
         w.Run(30);
-        Assert.InRange(sword.pressureCur, 0.45f, 0.49f);
+        Assert.True(sword.pressureCur < pressure);
         Assert.InRange(bar.GetFloat("_CurValue") - sword.pressureCur, -0.01f, 0.01f);
 
-        sword.AddPressure(0.6f);
-        w.Run(3);
-        Assert.Equal(3, sword.durabilityCur);
+        Assert.True(Fight(w, enemy, () => sword.durabilityCur == 3, 1500));
         Assert.Equal(0f, sword.pressureCur);
-        Assert.Equal(0.8f, bar.GetFloat("_DepletedValue"), 3);
         var part = All<WeaponPart>().Single();
         var marker = All<SwordBreakMarker>().Single().transform;
         float markerY = marker.position.y;
         w.Run(10);
         Assert.True(marker.position.y > markerY + 0.1f);
         Assert.True(w.RunUntil(() => part.landed, 300));
+        Assert.Equal(0.8f, bar.GetFloat("_DepletedValue"), 3);
         Assert.True(w.RunUntil(() => w.Saw("popup: a piece of your weapon fell off!"), 300));
         w.Run(2, "E");
-        w.Run(2);
         Assert.Equal(3, w.Player.myWeapons[0].durability);
 
-        sword.AddPressure(0.8f);
-        w.Run(300);
-        Assert.Equal(2, sword.durabilityCur);
+        Assert.True(Fight(w, enemy, () => sword.durabilityCur == 2, 1500));
+        w.Run(200);
         Assert.Single(Game.Log, l => l.Contains("popup: a piece"));
     }
 
     [Fact]
     public void BrokenSword_HitsForOne()
     {
-        using var w = Play(save: p => Weapon(p, "bamboo blade", 1, 3, 1, 0, WeaponData.WeaponType.Green));
-        var enemy = PrefabManager.instance.SpawnPrefabAsGameObject(PrefabManager.instance.weakGenericEnemyPrefabs[0], w.PlayerPos + new Vector3(0f, -1f, 0.45f), Quaternion.identity, 1f).GetComponent<CharacterMotor>();
-        enemy.myAreaScript = w.Gm.curPlayerArea;
+        using var w = Play(save: InFight(0));
+        var enemy = Enemy(w);
         w.Run(10);
         var hp = enemy.myHittableScript;
         int before = hp.hpCur;
-        // An attack swings when the button is let go.
-        for (int i = 0; i < 5 && hp.hpCur == before; i++)
-        {
-            w.Run(5, "Mouse0");
-            w.Run(40);
-        }
+        Assert.True(Fight(w, enemy, () => hp.hpCur != before, 300));
         Assert.Equal(before - 1, hp.hpCur);
     }
 
