@@ -31,7 +31,7 @@ namespace Example
             gm.slugCharacter = slug;
             Bubble("SlugText", A[2], NpcText.TextType.Slug, null, false);
 
-            gm.heavyBugCharacter = Npc(gm, "heavyBug", A[2], new Vector3(4.5f, 0f, -2f), CharacterMotor.CharacterType.HeavyBug, NpcText.TextType.HeavyBug, true);
+            gm.heavyBugCharacter = Npc(gm, "heavyBug", A[2], new Vector3(3.5f, 0f, -2f), CharacterMotor.CharacterType.HeavyBug, NpcText.TextType.HeavyBug, true);
             gm.oldBugCharacter = Npc(gm, "oldBug", A[2], new Vector3(-4.5f, 0f, 1.5f), CharacterMotor.CharacterType.OldBug, NpcText.TextType.OldBug, true);
 
             // The ferry: stick 0 on the east bank of stream west, stick 1 on the west bank of stream
