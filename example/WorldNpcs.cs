@@ -14,7 +14,7 @@ namespace Example
         {
             var A = Areas;
             gm.woundedBugCharacter = Npc(gm, "woundedBug", A[0], new Vector3(-3.5f, 0f, -4.5f), CharacterMotor.CharacterType.Generic, NpcText.TextType.WoundedBug, false);
-            gm.borderBugCharacter = Npc(gm, "borderBug", A[1], new Vector3(-3f, 0f, 4f), CharacterMotor.CharacterType.Generic, NpcText.TextType.BorderBug, false);
+            gm.borderBugCharacter = Npc(gm, "borderBug", A[1], new Vector3(-4.5f, 0f, 1.5f), CharacterMotor.CharacterType.Generic, NpcText.TextType.BorderBug, false);
 
             // Toll: the snail sits in the way north and crawls aside once paid.
             var snail = Creature<SnailScript>("snail", A[2], new Vector3(0f, 0f, 3.5f));
@@ -51,10 +51,14 @@ namespace Example
             gm.darkFrogCharacter = frog;
         }
 
-        /// <summary>A friendly, unarmed character looking at the player, with its bubble.</summary>
+        /// <summary>
+        /// A friendly, unarmed character looking at the player, with its bubble. Like the enemies it
+        /// stands at the scene root (CharacterMotor hides its own parts outside its area), so its
+        /// save index, the order its Start runs, does not depend on the order areas are visited.
+        /// </summary>
         static CharacterMotor Npc(GameManager gm, string name, AreaScript area, Vector3 position, CharacterMotor.CharacterType type, NpcText.TextType textType, bool canBeTalkedTo)
         {
-            var motor = BuildCharacter(name, area.transform, position, type, area, false);
+            var motor = BuildCharacter(name, null, position, type, area, false);
             motor.isFriendly = true;
             motor.noWeapon = true;
             motor.lookAtPlayer = true;

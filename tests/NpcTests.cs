@@ -10,8 +10,14 @@ using Xunit;
 public class NpcTests
 {
     // Saved enter side → spawn: 0 right (1.5, 0), 1 left (-1.5, 0), 2 back (0, -1.5), 3 front (0, 1.5).
-    static GameWorld At(int area, int enter, Action<SteamCloudPrefs> save = null, int seed = 1) =>
-        GameWorld.PastIntro(seed, p => { p.playerAreaIndex = area + ""; p.playerAreaEnterType = enter + ""; save?.Invoke(p); });
+    // The fight popups are seen, so an enemy in the area does not freeze the talk behind one.
+    static GameWorld At(int area, int enter, Action<SteamCloudPrefs> save = null) => GameWorld.PastIntro(1, p =>
+    {
+        p.playerAreaIndex = area + "";
+        p.playerAreaEnterType = enter + "";
+        p.playerSawFocusPopup = p.playerSawAttackPopup = p.playerSawKickPopup = p.playerSawDodgePopup = "1";
+        save?.Invoke(p);
+    });
 
     static NpcText Npc(NpcText.TextType type, int stick = 0) =>
         Scenes.NpcTexts.First(n => n.myTextType == type && n.walkingStickCharacterIndex == stick);
@@ -145,44 +151,36 @@ public class NpcTests
     }
 
     [Fact]
-    public void BorderBugAndSlug_TalksAreRecordedNotRepeatedAfterReload_AndHoldThePlayerInTheArea()
+    public void BorderBugAndSlug_TalksAreRecordedAndNotRepeatedAfterAReload()
     {
-        using var w = At(1, 2);
-        var border = Npc(NpcText.TextType.BorderBug);
-        Assert.True(w.RunUntil(() => border.active, 400, "W", "A"));
-        // Walking on over the front edge while he talks does not leave the meadow.
-        Assert.True(w.RunUntil(() => w.PlayerPos.z > 6.5f, 900, "W"));
-        Assert.Equal(1, w.Gm.curPlayerArea.myIndex);
-        Assert.True(SkipTo(w, "i'm staying here!"));
-        Assert.True(w.RunUntil(() => w.Gm.curPlayerArea.myIndex == 2, 600, "W"));
-        w.Run(120);
-        Assert.Equal("1", Saved().playerTalkedToBorderBug);
+        foreach (var (area, enter, type, last) in new[] { (1, 1, NpcText.TextType.BorderBug, "i'm staying here!"), (2, 2, NpcText.TextType.Slug, "pfff!") })
+        {
+            using var w = At(area, enter);
+            var npc = Npc(type);
+            Assert.True(w.RunUntil(() => npc.active, 400, "A"));
+            Assert.True(SkipTo(w, last));
+            Assert.True(w.RunUntil(() => !npc.active, 300));
+            Game.Quit();
+            var saved = Saved();
+            Assert.Equal("1", area == 1 ? saved.playerTalkedToBorderBug : saved.playerTalkedToSlug);
 
-        var slug = Npc(NpcText.TextType.Slug);
-        Assert.True(w.RunUntil(() => slug.active, 400, "A"));
-        Assert.True(SkipTo(w, "pfff!"));
-        Assert.True(w.RunUntil(() => !slug.active, 300));
-        Game.Quit();
-        Assert.Equal("1", Saved().playerTalkedToSlug);
-
-        // A reload: neither of them starts again.
-        Game.Start(w.Dir, 1, false);
-        w.Run(100);
-        w.Run(2, "E");
-        w.Run(300);
-        slug = Npc(NpcText.TextType.Slug);
-        w.Run(200, "A");
-        Assert.False(slug.active);
-        Assert.True(w.RunUntil(() => w.Gm.curPlayerArea.myIndex == 1, 900, "S"));
-        w.Run(300, "W", "A");
-        Assert.False(Npc(NpcText.TextType.BorderBug).active);
-        Assert.False(w.Saw("npc"));
+            Game.Start(w.Dir, 1, false);
+            w.Run(100);
+            w.Run(2, "E");
+            w.Run(300);
+            npc = Npc(type);
+            var at = area == 1 ? w.Gm.borderBugCharacter.inputJointMotors[0].transform.position : w.Gm.slugCharacter.myHead.position;
+            Assert.True(WalkTo(w, at, 1.5f));
+            w.Run(60);
+            Assert.False(npc.active);
+            Assert.False(w.Saw("npc"));
+        }
     }
 
     [Fact]
     public void HeavyBug_NoThenReconsider_YesGivesTheWings_SpaceDodges()
     {
-        using var w = At(2, 0, p => p.playerSawDodgePopup = "1");
+        using var w = At(2, 0);
         var npc = Npc(NpcText.TextType.HeavyBug);
         Assert.True(w.RunUntil(() => npc.active, 400, "D", "S"));
         Assert.True(SkipTo(w, "they are of no use to me.."));
@@ -252,7 +250,7 @@ public class NpcTests
     [Fact]
     public void DarkFrog_OnceTheBladeIsTakenHisLastLineTurnsHimHostile()
     {
-        using var w = At(4, 0, p => p.payedDarkFrog = p.playerSawFocusPopup = p.playerSawAttackPopup = p.playerSawKickPopup = "1");
+        using var w = At(4, 0, p => p.payedDarkFrog = "1");
         var npc = Npc(NpcText.TextType.DarkFrog);
         var frog = w.Gm.darkFrogCharacter;
         // Paid, with the blade still lying there, he has nothing to say.
@@ -298,7 +296,7 @@ public class NpcTests
     }
 
     [Fact]
-    public void Snail_WithoutTheLeavesTheCurrencyLineTurnsYouAway()
+    public void Snail_WithoutTheLeavesTheCurrencyLineTurnsYouAway_AndTheTalkHoldsThePlayerInTheArea()
     {
         using var w = At(2, 2, p => p.playerBlueLeafCount = "1");
         var npc = Npc(NpcText.TextType.Snail);
@@ -306,6 +304,12 @@ public class NpcTests
         Assert.True(SkipTo(w, "them tasty blue leaves?"));
         Assert.True(w.RunUntil(() => npc.storedString != "them tasty blue leaves?", 200));
         Assert.Equal("you don't?", npc.storedString);
+        // Walking on over the front edge while he talks does not leave the area; once he is done, it does.
+        Assert.True(w.RunUntil(() => w.PlayerPos.z > 6.5f, 600, "W"));
+        Assert.True(npc.active);
+        Assert.Equal(2, w.Gm.curPlayerArea.myIndex);
+        Assert.True(w.RunUntil(() => !npc.active, 900));
+        Assert.True(w.RunUntil(() => w.Gm.curPlayerArea.myIndex == 6, 300, "W"));
     }
 
     [Fact]
