@@ -13,14 +13,16 @@ namespace Example
         static partial void BuildNpcContent(GameManager gm)
         {
             var A = Areas;
-            gm.woundedBugCharacter = Npc(gm, "woundedBug", A[0], new Vector3(-3.5f, 0f, -4.5f), CharacterMotor.CharacterType.Generic, NpcText.TextType.WoundedBug, false);
-            gm.borderBugCharacter = Npc(gm, "borderBug", A[1], new Vector3(-4.5f, 0f, 1.5f), CharacterMotor.CharacterType.Generic, NpcText.TextType.BorderBug, false);
+            gm.woundedBugCharacter = Npc(gm, "woundedBug", A[0], new Vector3(-5.5f, 0f, -5.5f), CharacterMotor.CharacterType.Generic, NpcText.TextType.WoundedBug, false);
+            gm.borderBugCharacter = Npc(gm, "borderBug", A[1], new Vector3(-5f, 0f, 5f), CharacterMotor.CharacterType.Generic, NpcText.TextType.BorderBug, false);
 
-            // Toll: the snail sits in the way north and crawls aside once paid.
-            var snail = Creature<SnailScript>("snail", A[2], new Vector3(0f, 0f, 3.5f));
+            // Toll: the snail sits by the way north and crawls aside once paid. The NPCs stand off the
+            // straight ways between the spawns and the edges, out of talking range of every spawn (a
+            // talk started under the title would be cut off by GameManager 1965).
+            var snail = Creature<SnailScript>("snail", A[2], new Vector3(-3.5f, 0f, 3.5f));
             snail.myAreaScript = A[2];
             snail.bodyMat = new Material();
-            snail.payedTransform = Obj("snailPayed", A[2].transform, new Vector3(3.5f, 0f, 3.5f)).transform;
+            snail.payedTransform = Obj("snailPayed", A[2].transform, new Vector3(-5f, 0f, 5f)).transform;
             gm.snailCharacter = snail;
             Bubble("SnailText", A[2], NpcText.TextType.Snail, null, true);
 
@@ -31,19 +33,20 @@ namespace Example
             gm.slugCharacter = slug;
             Bubble("SlugText", A[2], NpcText.TextType.Slug, null, false);
 
-            gm.heavyBugCharacter = Npc(gm, "heavyBug", A[2], new Vector3(3.5f, 0f, -2f), CharacterMotor.CharacterType.HeavyBug, NpcText.TextType.HeavyBug, true);
-            gm.oldBugCharacter = Npc(gm, "oldBug", A[2], new Vector3(-4.5f, 0f, 1.5f), CharacterMotor.CharacterType.OldBug, NpcText.TextType.OldBug, true);
+            gm.heavyBugCharacter = Npc(gm, "heavyBug", A[2], new Vector3(4.5f, 0f, -2.5f), CharacterMotor.CharacterType.HeavyBug, NpcText.TextType.HeavyBug, true);
+            gm.oldBugCharacter = Npc(gm, "oldBug", A[2], new Vector3(4.5f, 0f, 2.5f), CharacterMotor.CharacterType.OldBug, NpcText.TextType.OldBug, true);
 
-            // The ferry: stick 0 on the east bank of stream west, stick 1 on the west bank of stream
-            // east; each lands the player by the other (entering from the far side's spawn).
+            // The ferry: stick 0 on the south-east bank of stream west, stick 1 on the west bank of
+            // stream east; each lands the player at the spawn by the other (the left one of stream
+            // east, the back one of stream west).
             gm.walkingStickCharacters = new[]
             {
-                Stick(0, A[3], new Vector3(4f, 0f, 0f), A[4], GameManager.AreaEnterType.Right),
-                Stick(1, A[4], new Vector3(-4f, 0f, 0f), A[3], GameManager.AreaEnterType.Left),
+                Stick(0, A[3], new Vector3(3f, 0f, -4.5f), A[4], GameManager.AreaEnterType.Right),
+                Stick(1, A[4], new Vector3(-4f, 0f, 0f), A[3], GameManager.AreaEnterType.Front),
             };
 
             // The dark frog keeps his sword put away until his last line turns him hostile.
-            var frog = Npc(gm, "darkFrog", A[4], new Vector3(4f, 0f, 4.5f), CharacterMotor.CharacterType.Frog, NpcText.TextType.DarkFrog, true);
+            var frog = Npc(gm, "darkFrog", A[4], new Vector3(5f, 0f, 5.5f), CharacterMotor.CharacterType.Frog, NpcText.TextType.DarkFrog, true);
             frog.isDarkFrog = true;
             frog.noWeapon = false;
             frog.hideSword = true;

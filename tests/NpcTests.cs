@@ -139,9 +139,11 @@ public class NpcTests
         Assert.True(w.RunUntil(() => Game.Log.Count(l => l.EndsWith("scene Main")) == 2, 300));
         Assert.False(SetupManager.instance.playerGotWings);
 
-        // Through the intro again (E skips it after a death) to the wounded bug.
+        // Through the intro and the movement popup again, to the wounded bug.
         Assert.True(w.RunUntil(() => !w.Gm.playerInIntro, 3000, "E"));
         var npc = Npc(NpcText.TextType.WoundedBug);
+        Assert.True(w.RunUntil(() => w.Gm.inPopup, 300));
+        for (int i = 0; i < 300 && w.Gm.inPopup; i++) w.Run(1, i % 4 == 0 ? new[] { "E" } : new string[0]);
         Assert.True(w.RunUntil(() => npc.active, 900, "S", "A"));
         Assert.True(SkipTo(w, "take my wings as well.."));
         Assert.True(SetupManager.instance.playerGotWings);
@@ -157,7 +159,9 @@ public class NpcTests
         {
             using var w = At(area, enter);
             var npc = Npc(type);
-            Assert.True(w.RunUntil(() => npc.active, 400, "A"));
+            var at = area == 1 ? w.Gm.borderBugCharacter.inputJointMotors[0].transform.position : w.Gm.slugCharacter.myHead.position;
+            Assert.True(WalkTo(w, at, 2.8f));
+            Assert.True(w.RunUntil(() => npc.active, 30));
             Assert.True(SkipTo(w, last));
             Assert.True(w.RunUntil(() => !npc.active, 300));
             Game.Quit();
@@ -169,7 +173,7 @@ public class NpcTests
             w.Run(2, "E");
             w.Run(300);
             npc = Npc(type);
-            var at = area == 1 ? w.Gm.borderBugCharacter.inputJointMotors[0].transform.position : w.Gm.slugCharacter.myHead.position;
+            at = area == 1 ? w.Gm.borderBugCharacter.inputJointMotors[0].transform.position : w.Gm.slugCharacter.myHead.position;
             Assert.True(WalkTo(w, at, 1.5f));
             w.Run(60);
             Assert.False(npc.active);
@@ -207,9 +211,9 @@ public class NpcTests
     [Fact]
     public void OldBug_TwentyGreenLeavesBuyHisSword()
     {
-        using var w = At(2, 1, p => p.playerGreenLeafCount = "20");
+        using var w = At(2, 0, p => p.playerGreenLeafCount = "20");
         var npc = Npc(NpcText.TextType.OldBug);
-        Assert.True(w.RunUntil(() => npc.active, 400, "A"));
+        Assert.True(w.RunUntil(() => npc.active, 400, "D", "W"));
         Assert.True(SkipTo(w, "it's a deal?"));
         Answer(w, "Y");
         Assert.True(SkipTo(w, "you can take it!"));
@@ -224,9 +228,9 @@ public class NpcTests
     [Fact]
     public void OldBug_FewerLeavesGetTheRefusal()
     {
-        using var w = At(2, 1, p => p.playerGreenLeafCount = "19");
+        using var w = At(2, 0, p => p.playerGreenLeafCount = "19");
         var npc = Npc(NpcText.TextType.OldBug);
-        Assert.True(w.RunUntil(() => npc.active, 400, "A"));
+        Assert.True(w.RunUntil(() => npc.active, 400, "D", "W"));
         Assert.True(SkipTo(w, "20 green leaves?"));
         Assert.Equal(1, npc.curConversationIndex);
         Assert.False(SetupManager.instance.playerPayedOldBug);
@@ -276,7 +280,8 @@ public class NpcTests
         using var w = At(2, 2, p => p.playerBlueLeafCount = "2");
         var npc = Npc(NpcText.TextType.Snail);
         var snail = w.Gm.snailCharacter;
-        Assert.True(w.RunUntil(() => npc.active, 400, "W"));
+        Assert.True(WalkTo(w, snail.myHead.position, 2.8f));
+        Assert.True(w.RunUntil(() => npc.active, 30));
         Assert.True(SkipTo(w, "finish our deal?"));
         Answer(w, "N");
         Assert.True(w.RunUntil(() => w.Saw(": no passage!"), 900));
@@ -300,7 +305,8 @@ public class NpcTests
     {
         using var w = At(2, 2, p => p.playerBlueLeafCount = "1");
         var npc = Npc(NpcText.TextType.Snail);
-        Assert.True(w.RunUntil(() => npc.active, 400, "W"));
+        Assert.True(WalkTo(w, w.Gm.snailCharacter.myHead.position, 2.8f));
+        Assert.True(w.RunUntil(() => npc.active, 30));
         Assert.True(SkipTo(w, "them tasty blue leaves?"));
         Assert.True(w.RunUntil(() => npc.storedString != "them tasty blue leaves?", 200));
         Assert.Equal("you don't?", npc.storedString);
@@ -317,7 +323,8 @@ public class NpcTests
     {
         using var w = At(3, 1, p => p.playerBlueLeafCount = "4");
         var stick0 = Npc(NpcText.TextType.WalkingStick, 0);
-        Assert.True(w.RunUntil(() => stick0.active, 400, "D"));
+        Assert.True(WalkTo(w, w.Gm.walkingStickCharacters[0].myHeadTransform.position, 4.3f));
+        Assert.True(w.RunUntil(() => stick0.active, 30));
         Assert.True(SkipTo(w, "of my services?"));
         Answer(w, "Y");
         Assert.True(SkipTo(w, "to cross the stream?"));
