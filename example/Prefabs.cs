@@ -18,11 +18,11 @@ namespace Example
             // four looks for the player and the brother (SetupManager can pick index 3).
             int types = Enum.GetValues(typeof(CharacterMotor.CharacterType)).Length;
             int wasp = (int)CharacterMotor.CharacterType.Wasp;
-            pm.bodyPrefabs = Templates(types, i => BodyTemplate("body" + i, t, i == wasp));
+            pm.bodyPrefabs = Templates(types, i => BodyTemplate("body" + i, t, i == wasp, Winged((CharacterMotor.CharacterType)i)));
             pm.headPrefabs = Templates(types, i => HeadTemplate("head" + i, t, false));
-            pm.playerBodyPrefabs = Templates(4, i => BodyTemplate("playerBody" + i, t, false));
+            pm.playerBodyPrefabs = Templates(4, i => BodyTemplate("playerBody" + i, t, false, false));
             pm.playerHeadPrefabs = Templates(4, i => HeadTemplate("playerHead" + i, t, true));
-            pm.brotherBodyPrefabs = Templates(4, i => BodyTemplate("brotherBody" + i, t, false));
+            pm.brotherBodyPrefabs = Templates(4, i => BodyTemplate("brotherBody" + i, t, false, false));
             pm.brotherHeadPrefabs = Templates(4, i => HeadTemplate("brotherHead" + i, t, false));
 
             pm.swordPrefabs = new[] { SwordTemplate(t) };
@@ -98,13 +98,17 @@ namespace Example
             return all;
         }
 
-        /// <summary>A body: `wingContainer` with two wings (MeshRenderer); the wasp's adds `base/stingPivot`.</summary>
-        static GameObject BodyTemplate(string name, Transform parent, bool sting)
+        /// <summary>The kinds that wear their wings; the others' wings show only where the game turns them on.</summary>
+        static bool Winged(CharacterMotor.CharacterType type) =>
+            type == CharacterMotor.CharacterType.Fly || type == CharacterMotor.CharacterType.Wasp || type == CharacterMotor.CharacterType.HeavyBug;
+
+        /// <summary>A body: `wingContainer` with two wings (MeshRenderer, shown when winged); the wasp's adds `base/stingPivot`.</summary>
+        static GameObject BodyTemplate(string name, Transform parent, bool sting, bool winged)
         {
             var body = Obj(name, parent);
             var wings = Obj("wingContainer", body).transform;
-            Obj("wingLeft", wings).AddComponent<MeshRenderer>();
-            Obj("wingRight", wings).AddComponent<MeshRenderer>();
+            Obj("wingLeft", wings).AddComponent<MeshRenderer>().enabled = winged;
+            Obj("wingRight", wings).AddComponent<MeshRenderer>().enabled = winged;
             if (sting) Obj("stingPivot", Obj("base", body));
             return body;
         }
