@@ -180,6 +180,8 @@ namespace Example
                 Show("leaves", Text(gm.playerGreenLeafText) + "/" + Text(gm.playerBlueLeafText) + "/" + Text(gm.playerRedLeafText));
                 Show("menu", gm.inMenu ? gm.curMenuState + " " + MenuRows(gm) : "");
                 WatchFighters(gm);
+                Show("weapon stats", WeaponStats(gm));
+                Show("weapon marker", WeaponMarkerText());
                 foreach (var npc in Scenes.NpcTexts)
                 {
                     if (npc == null || npc.myTextMesh == null) continue;
@@ -240,6 +242,27 @@ namespace Example
                 parts.Add((sel ? "> " : "") + rows[i].text);
             }
             return "[" + string.Join(" | ", parts) + "]";
+        }
+
+        /// <summary>The weapons menu's level and stats of the highlighted weapon (shown under its row).</summary>
+        static string WeaponStats(GameManager gm)
+        {
+            if (!gm.inMenu || gm.curMenuState != GameManager.MenuState.Weapons || gm.weaponsMenuVertexColorDuals == null) return "";
+            for (int i = 0; i < gm.weaponsMenuLevelTexts.Count && i < gm.weaponsMenuVertexColorDuals.Count; i++)
+                if (gm.weaponsMenuVertexColorDuals[i].curColType == VertexColorDual.ColType.Selected && gm.weaponsMenuLevelTexts[i].text != "")
+                    return gm.weaponsMenuLevelTexts[i].text + " " + gm.weaponsMenuStatsTexts[i].text;
+            return "";
+        }
+
+        /// <summary>The text of the weapon marker that shows one (the player stands by a landed weapon).</summary>
+        static string WeaponMarkerText()
+        {
+            foreach (var go in Host.AllGameObjects)
+            {
+                var marker = go.GetComponent<WeaponMarker>();
+                if (marker != null && marker.myTextMesh != null && go.activeInHierarchy && marker.myTextMesh.text != "") return marker.myTextMesh.text;
+            }
+            return "";
         }
 
         public static string Status()
