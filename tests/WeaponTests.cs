@@ -189,6 +189,10 @@ public class WeaponTests
         Assert.True(w.RunUntil(() => w.Saw("popup: a piece of your weapon fell off!"), 300));
         w.Run(2, "E");
         Assert.Equal(3, w.Player.myWeapons[0].durability);
+        // A worn sword passes less, but still some, pressure to the blocker (a share of its lost durability).
+        float enemyBefore = 0f;
+        Assert.True(Fight(w, enemy, () => { bool hit = sword.pressureCur > 0f; if (!hit) enemyBefore = enemy.swordWeaponScript.pressureCur; return hit; }, 300));
+        Assert.InRange(enemy.swordWeaponScript.pressureCur - enemyBefore, 0.01f, sword.pressureCur * 0.8f);
 
         Assert.True(Fight(w, enemy, () => sword.durabilityCur == 2, 1500));
         w.Run(200);
