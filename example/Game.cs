@@ -23,7 +23,8 @@ namespace Example
         static readonly Dictionary<string, string> shown = new Dictionary<string, string>();
         static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
         static InputDevice pad;
-        static string lastSave;
+        static string lastSave, savePath;
+        static DateTime saveStamp;
         /// <summary>Each character's last health, for the damage markers and defeats.</summary>
         static readonly Dictionary<CharacterMotor, int> health = new Dictionary<CharacterMotor, int>();
         static int lastVsync = int.MinValue, lastStatus = -1;
@@ -41,7 +42,8 @@ namespace Example
             shown.Clear();
             health.Clear();
             Log.Clear();
-            lastSave = null;
+            lastSave = savePath = null;
+            saveStamp = default;
             lastVsync = int.MinValue;
             lastStatus = -1;
             lastAudio = lastMusic = float.NaN;
@@ -191,11 +193,18 @@ namespace Example
                 }
                 if (Frame % 60 == 0 && Frame != lastStatus) { lastStatus = Frame; Print(Status()); }
             }
-            var save = SaveFileName != null ? File.ReadAllText(SaveFileName) : null;
-            if (save != null && save != lastSave)
+            // The folder is scanned and the file read only when its write time changes, not every frame.
+            if (savePath == null || !File.Exists(savePath)) savePath = SaveFileName;
+            var stamp = savePath != null ? File.GetLastWriteTimeUtc(savePath) : saveStamp;
+            if (stamp != saveStamp)
             {
-                if (lastSave != null || Frame > 0) Print("save written");
-                lastSave = save;
+                saveStamp = stamp;
+                var save = File.ReadAllText(savePath);
+                if (save != lastSave)
+                {
+                    if (lastSave != null || Frame > 0) Print("save written");
+                    lastSave = save;
+                }
             }
             if (QualitySettings.vSyncCount != lastVsync) { lastVsync = QualitySettings.vSyncCount; if (Frame > 0) Print("vsync " + lastVsync); }
             var setup = SetupManager.instance; // its scene is unloaded once "Main" loads; the instance stays readable
