@@ -17,6 +17,12 @@ namespace Example
         public const int WallLayer = 9;
         /// <summary>Half the width and depth of every area.</summary>
         public const float AreaHalfSize = 6f;
+        /// <summary>Half the width of home, narrower so that every way to its front exit passes the wounded bug.</summary>
+        public const float HomeHalfWidth = 3f;
+        /// <summary>How far past an edge line the inner face of its wall stands: far enough for the player's pelvis to cross the line.</summary>
+        public const float WallGap = 0.5f;
+        /// <summary>The fixed north wall of a limitNorth area (GameManager's "CAN'T GO THAT WAY!").</summary>
+        public const float LimitNorthZ = 12f;
 
         /// <summary>The NPC text bubbles of the Main scene, for the screen watcher.</summary>
         public static readonly List<NpcText> NpcTexts = new List<NpcText>();
@@ -51,6 +57,8 @@ namespace Example
             Obj("PlayerInput", (Transform)null).AddComponent<PlayerInput>();
 
             var gm = Obj("GameManager", (Transform)null).AddComponent<GameManager>();
+            // A new game starts at home's front spawn, as a game whose intro is unseen does (Awake).
+            gm.curPlayerAreaEnterType = GameManager.AreaEnterType.Back;
             gm.disabledDebug = !Game.Debug;
             gm.playerStrong = false;
             gm.skipIntro = false;
@@ -200,12 +208,18 @@ namespace Example
                 a.spawnTransformBack = Obj("spawnBack", go.transform, new Vector3(0f, 0f, -AreaHalfSize + 4.5f)).transform;
                 var ground = Obj("ground", go.transform, new Vector3(0f, -0.5f, 0f));
                 ground.layer = GroundLayer;
-                ground.AddComponent<BoxCollider>().size = new Vector3(AreaHalfSize * 4f, 1f, AreaHalfSize * 4f);
+                ground.AddComponent<BoxCollider>().size = new Vector3(LimitNorthZ * 2.5f, 1f, LimitNorthZ * 2.5f);
                 Areas.Add(a);
             }
             var A = Areas;
             A[0].isStartingArea = true;
             A[0].areaFront = A[1];
+            // Home: narrow, and every spawn (the player's start is the front one) at the back, out
+            // of the wounded bug's range (WorldNpcs).
+            A[0].maxDstLeft = -HomeHalfWidth;
+            A[0].maxDstRight = HomeHalfWidth;
+            foreach (var spawn in new[] { A[0].spawnTransformLeft, A[0].spawnTransformRight, A[0].spawnTransformFront, A[0].spawnTransformBack })
+                spawn.localPosition = new Vector3(spawn.localPosition.x, 0f, -AreaHalfSize + 1f);
             Link(A[1], back: A[0], front: A[2], right: A[3], left: A[5]);
             Link(A[2], back: A[1], front: A[6]);
             Link(A[3], left: A[1]);
@@ -220,6 +234,32 @@ namespace Example
             gm.ginsengGoHomeArea = A[1];
             gm.outroArea = A[0];
             gm.curPlayerArea = A[0];
+            foreach (var a in A) BuildWalls(a);
+        }
+
+        /// <summary>
+        /// Walls on the four sides, just past each edge line: crossing an open edge still starts the
+        /// area change, and a refused one holds the player in the area; a limitNorth area's north
+        /// wall stands at z = 12.
+        /// </summary>
+        static void BuildWalls(AreaScript a)
+        {
+            const float thick = 1f, height = 3f;
+            float front = a.limitNorth ? LimitNorthZ : a.maxDstFront;
+            float left = a.maxDstLeft - WallGap, right = a.maxDstRight + WallGap, back = a.maxDstBack - WallGap, north = front + WallGap;
+            float midX = (left + right) * 0.5f, midZ = (back + north) * 0.5f;
+            float width = right - left + thick * 2f, depth = north - back + thick * 2f;
+            Wall("wallLeft", a, new Vector3(left - thick * 0.5f, height * 0.5f, midZ), new Vector3(thick, height, depth));
+            Wall("wallRight", a, new Vector3(right + thick * 0.5f, height * 0.5f, midZ), new Vector3(thick, height, depth));
+            Wall("wallBack", a, new Vector3(midX, height * 0.5f, back - thick * 0.5f), new Vector3(width, height, thick));
+            Wall("wallFront", a, new Vector3(midX, height * 0.5f, north + thick * 0.5f), new Vector3(width, height, thick));
+        }
+
+        static void Wall(string name, AreaScript area, Vector3 position, Vector3 size)
+        {
+            var go = Obj(name, area.transform, position);
+            go.layer = WallLayer;
+            go.AddComponent<BoxCollider>().size = size;
         }
 
         static void Link(AreaScript a, AreaScript back = null, AreaScript front = null, AreaScript left = null, AreaScript right = null)

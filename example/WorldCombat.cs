@@ -28,11 +28,10 @@ namespace Example
             Fighter("fly", A[3], new Vector3(4.5f, 0f, 5f), CharacterMotor.CharacterType.Fly, 0.2f).isFlying = true;
 
             // After the ginseng only the front exit opens (GameManager 2904), so the way home runs
-            // through the ambush: stream east, whose front edge leads home; its back edge (to
-            // stream west, as the return ferry goes) is where "YOU SHOULD GO HOME!" shows.
+            // through the ambush: stream east, whose front edge leads home. Its only other way is
+            // the ferry to stream west.
             gm.ginsengGoHomeArea = A[4];
             A[4].areaFront = A[0];
-            A[4].areaBack = A[3];
             // Friendly with the sword put away until "GET THEM!!!" (NpcText 704) turns them.
             // Back and west, within 3 of the back spawn (the ambush's reach, NpcText 886), so the
             // fight stays off the way home and away from the dark frog's corner.

@@ -13,7 +13,9 @@ namespace Example
         static partial void BuildNpcContent(GameManager gm)
         {
             var A = Areas;
-            gm.woundedBugCharacter = Npc(gm, "woundedBug", A[0], new Vector3(-5.5f, 0f, -5.5f), CharacterMotor.CharacterType.Generic, NpcText.TextType.WoundedBug, false);
+            // Between the player's start at the back of home (out of his 6.5-unit range) and the
+            // front exit, so every way out or to the start sword behind him passes within it.
+            gm.woundedBugCharacter = Npc(gm, "woundedBug", A[0], new Vector3(0f, 0f, 2f), CharacterMotor.CharacterType.Generic, NpcText.TextType.WoundedBug, false);
             gm.borderBugCharacter = Npc(gm, "borderBug", A[1], new Vector3(-5f, 0f, 5f), CharacterMotor.CharacterType.Generic, NpcText.TextType.BorderBug, false);
 
             // Toll: the snail sits by the way north and crawls aside once paid. The NPCs stand off the

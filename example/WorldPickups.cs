@@ -9,8 +9,10 @@ namespace Example
     {
         static partial void BuildPickupContent(GameManager gm)
         {
-            // The start sword: Init gives it the saved or the starter stats (isReceiveWeapon).
-            var start = DroppedWeapon("startSword", Areas[0], new Vector3(0f, 1f, 0f));
+            // The start sword on the stump right behind the wounded bug: Init gives it the saved or
+            // the starter stats (isReceiveWeapon).
+            Obj("stump", Areas[0].transform, new Vector3(0f, 0.25f, 3.5f));
+            var start = DroppedWeapon("startSword", Areas[0], new Vector3(0f, 1f, 3.5f));
             start.isReceiveWeapon = true;
 
             var oldBug = DroppedWeapon("oldBugSword", Areas[2], new Vector3(2.5f, 1f, 2.5f));
@@ -21,13 +23,14 @@ namespace Example
             darkFrog.isDarkFrogSword = true;
             SetStats(darkFrog, "dark fang", 4, 7, 2, 4, 1, WeaponData.WeaponType.Purple);
 
-            // Their save index is the order their Start runs: build them in this order. They lie
-            // in the meadow's back corners, off the ways between its spawns.
+            // Their save index is the order their Start runs: at the scene root (each shows only in
+            // its area), so they register on the first frame in this order, before any leaf an
+            // enemy drops. They lie in the meadow's back corners, off the ways between its spawns.
             var meadow = Areas[1];
             Leaf("leafGreen", meadow, new Vector3(-3f, 0.3f, -3f), LeafCurrency.CurrencyType.Green);
             Leaf("leafBlue", meadow, new Vector3(-3.75f, 0.3f, -3f), LeafCurrency.CurrencyType.Blue);
             Leaf("leafRed", meadow, new Vector3(-4.5f, 0.3f, -3f), LeafCurrency.CurrencyType.Red);
-            var flower = Obj("healthUpgrade", meadow.transform, new Vector3(3f, 0.5f, -3f));
+            var flower = Obj("healthUpgrade", (Transform)null, new Vector3(3f, 0.5f, -3f));
             Obj("content", flower);
             flower.AddComponent<HealthUpgrade>().myAreaScript = meadow;
 
@@ -65,7 +68,7 @@ namespace Example
 
         static void Leaf(string name, AreaScript area, Vector3 position, LeafCurrency.CurrencyType type)
         {
-            var go = Obj(name, area.transform, position);
+            var go = Obj(name, (Transform)null, position);
             var content = Obj("content", go).transform;
             foreach (var colour in System.Enum.GetNames(typeof(LeafCurrency.CurrencyType))) Obj(colour, content);
             var leaf = go.AddComponent<LeafCurrency>();

@@ -957,7 +957,8 @@ public class CharacterMotor : MonoBehaviour {
 
         //
         if (playerControlled) {
-            EnterArea(GameManager.instance.curPlayerArea, GameManager.instance.curPlayerAreaEnterType);
+            // The side opposite the edge last left by: Left/Right and Front/Back are pairs in the enum.
+            EnterArea(GameManager.instance.curPlayerArea, (GameManager.AreaEnterType)((int)GameManager.instance.curPlayerAreaEnterType ^ 1));
             isActive = true;
         }
 

@@ -1086,31 +1086,17 @@ public class GameManager : MonoBehaviour
             // throws here.
             curPlayerArea = allAreaScripts[ProgressManager.instance.curLoadedData.playerAreaIndex];
 
-            // The stored enter side is flipped before use. UpdateToNewArea flips
-            // curPlayerAreaEnterType again before picking a spawn, so this double flip puts a
-            // loaded player at the same side they last entered from. Before the intro has been
-            // seen, the player always starts at Front.
+            // The stored enter side is the edge the player last left by, as InitGoToArea keeps it,
+            // so the next save writes it back unchanged. CharacterMotor.Init spawns a loaded player
+            // at the opposite side, as UpdateToNewArea does after an area change. Before the intro
+            // has been seen, the player always starts at Front.
             if (SetupManager.instance.playerSawIntro)
             {
-                switch ((AreaEnterType)ProgressManager.instance.curLoadedData.playerAreaEnterType)
-                {
-                    case AreaEnterType.Left:
-                        curPlayerAreaEnterType = AreaEnterType.Right;
-                        break;
-                    case AreaEnterType.Right:
-                        curPlayerAreaEnterType = AreaEnterType.Left;
-                        break;
-                    case AreaEnterType.Front:
-                        curPlayerAreaEnterType = AreaEnterType.Back;
-                        break;
-                    case AreaEnterType.Back:
-                        curPlayerAreaEnterType = AreaEnterType.Front;
-                        break;
-                }
+                curPlayerAreaEnterType = (AreaEnterType)ProgressManager.instance.curLoadedData.playerAreaEnterType;
             }
             else
             {
-                curPlayerAreaEnterType = AreaEnterType.Front;
+                curPlayerAreaEnterType = AreaEnterType.Back;
             }
 
             // Second pass: after curPlayerArea has been replaced by the saved area, only that area

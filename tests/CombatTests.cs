@@ -302,6 +302,9 @@ public class CombatTests
         using var w = Play(BossesDown("0"));
         Until(w, () => w.Gm.ginsengScripts.Count == 1, 30);
         var ginseng = w.Gm.ginsengScripts[0];
+        // Round the end of the beetle's low wall.
+        Assert.True(WalkTo(w, () => new Vector3(2.5f, 0f, -1.5f), 0.3f, 300));
+        Assert.True(WalkTo(w, () => new Vector3(2.5f, 0f, 0.5f), 0.3f, 300));
         Assert.True(Approach(w, () => ginseng.transform.position, 0.3f, () => w.Gm.playerGrabbedGinseng, 400));
         w.Run(2);
         Assert.True(w.Player.freeze);
@@ -323,13 +326,10 @@ public class CombatTests
         Assert.True(Fight(w, leader, 20));
         Assert.True(Fight(w, follower, 20));
 
-        // Only the way home is open (the back edge, away from the front band); a talk the chase
-        // may have started (the dark frog's) is answered no.
+        // Home through stream east's front edge; a talk the chase may have started (the dark
+        // frog's) is answered no.
         for (int i = 0; i < 100 && w.Gm.playerInMonologue; i++)
             Tap(w, w.Gm.interactionText.text.Contains("N - NO") ? "N" : "E");
-        Assert.True(WalkTo(w, () => new Vector3(-2f, 0f, -2.5f), 0.3f, 600));
-        Until(w, () => w.Saw("leaving: YOU SHOULD GO HOME!"), 400, "S");
-        w.Run(60, "S");
         Assert.Equal(4, w.Gm.curPlayerArea.myIndex);
         Assert.True(WalkTo(w, () => new Vector3(-2.5f, 0f, 1f), 0.3f, 600));
         Until(w, () => w.Gm.curPlayerArea == Scenes.Areas[0], 900, "W");

@@ -61,6 +61,15 @@ public sealed class GameWorld : IDisposable
         return w;
     }
 
+    /// <summary>Starts the game again on the data folder and continues the save past the title, as PastIntro does.</summary>
+    public static void Continue(string dir)
+    {
+        Game.Start(dir, 1, false);
+        Game.Hold(100);
+        Game.Hold(2, "E");
+        Game.Hold(300);
+    }
+
     public void Dispose()
     {
         try { Directory.Delete(Dir, true); } catch (IOException) { }

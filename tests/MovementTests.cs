@@ -37,7 +37,8 @@ public class MovementTests
     [Fact]
     public void WalkMovesRelativeToTheCameraOnAlternatingLegsAndTheCameraFollows()
     {
-        using var w = GameWorld.PastIntro(1, Sword);
+        // In the meadow at its back spawn: home is narrower than the camera's follow distance.
+        using var w = InArea(1, p => { Sword(p); p.playerAreaEnterType = "2"; });
         var p = w.Player;
         var inputRef = w.Gm.mainCameraScript.inputRefTransform;
         var pelvis = p.inputJointMotors[0].myTransform;
@@ -104,9 +105,9 @@ public class MovementTests
             w.Run(30, "S");
             Assert.False(w.Gm.mainCameraScript.areaEnterAllowInput);
             Assert.True(Vector3.Distance(from, w.PlayerPos) < 0.1f, "moved in the enter effect");
-            WalkUntil(w, () => w.Gm.mainCameraScript.areaEnterAllowInput, 200, "S");
+            WalkUntil(w, () => w.Gm.mainCameraScript.areaEnterAllowInput, 200);
             from = w.PlayerPos;
-            w.Run(30, "W");
+            w.Run(60, "W");
             Assert.True(w.PlayerPos.z > from.z + 0.5f, "no walk after the enter effect");
 
             w.Player.myHittableScript.Hit(null, 1, true, null, false, false);
@@ -122,20 +123,9 @@ public class MovementTests
     [Fact]
     public void LeavingAnAreaHintsFadesPlacesThePlayerOppositeAndSaves()
     {
-        using (var w = GameWorld.PastIntro())
-        {
-            Assert.True(w.Saw("leaving: HOME"));
-            // The wounded bug's talk opens the start sword; until it is taken home cannot be left.
-            w.Gm.playerCanGrabStartWeapon = true;
-            WalkUntil(w, () => w.PlayerPos.z > Scenes.AreaHalfSize + 0.5f, 400, "W");
-            w.Run(30, "W");
-            Assert.True(w.Saw("leaving: I SHOULD GRAB THAT WEAPON!"));
-            Assert.Same(Scenes.Areas[0], w.Gm.curPlayerArea);
-            Assert.False(w.Gm.goingToOtherArea);
-        }
         using (var w = GameWorld.PastIntro(1, Sword))
         {
-            w.Gm.playerCanGrabStartWeapon = true;
+            Assert.True(w.Saw("leaving: HOME"));
             WalkUntil(w, () => w.Gm.leavingAreaText.text == "LEAVING AREA ^", 400, "W");
             WalkUntil(w, () => w.Gm.goingToOtherArea, 200, "W");
             int left = Game.Frame;
@@ -154,7 +144,7 @@ public class MovementTests
             // Under attack no edge lets go.
             w.Run(100);
             w.Gm.charactersTargetingPlayer = 1;
-            WalkUntil(w, () => w.PlayerPos.z > Scenes.AreaHalfSize + 0.5f, 600, "W");
+            WalkUntil(w, () => w.PlayerPos.z > Scenes.AreaHalfSize, 600, "W");
             w.Run(30, "W");
             Assert.True(w.Saw("leaving: CAN'T LEAVE WHILE UNDER ATTACK!"));
             Assert.Same(Scenes.Areas[1], w.Gm.curPlayerArea);
@@ -170,21 +160,31 @@ public class MovementTests
         }
         using (var w = InArea(8, p => p.playerAreaEnterType = "2"))
         {
-            WalkUntil(w, () => w.PlayerPos.z >= 12.2f, 900, "W");
-            w.Run(5, "W");
+            // Round the beetle's low wall to the fixed north wall: held there, on the ground.
+            WalkUntil(w, () => w.PlayerPos.x > 2f, 200, "D");
+            WalkUntil(w, () => w.PlayerPos.z >= Scenes.LimitNorthZ, 900, "W");
+            w.Run(60, "W");
             Assert.True(w.Saw("leaving: CAN'T GO THAT WAY!"));
             Assert.Same(Scenes.Areas[8], w.Gm.curPlayerArea);
+            Assert.True(w.PlayerPos.y > 0.5f && w.PlayerPos.z < Scenes.LimitNorthZ + Scenes.WallGap + 0.1f, "past the wall at " + w.PlayerPos);
         }
     }
 
     [Fact]
-    public void StartsInTheSavedAreaAtTheSavedSide()
+    public void StartsInTheSavedAreaAtTheSavedSideAfterEveryContinueAndQuit()
     {
-        // Entered area 3 by walking right: it starts at area 3's left spawn.
-        using var w = InArea(3, p => p.playerAreaEnterType = ((int)GameManager.AreaEnterType.Right).ToString());
-        Assert.Same(Scenes.Areas[3], w.Gm.curPlayerArea);
-        Assert.True(Scenes.Areas[3].gameObject.activeInHierarchy && !Scenes.Areas[0].gameObject.activeInHierarchy);
-        Assert.True(Vector3.Distance(Flat(w.PlayerPos), Flat(Scenes.Areas[3].spawnTransformLeft.position)) < 0.3f, "at " + w.PlayerPos);
+        // Entered area 3 by walking right: it starts at area 3's left spawn, and quitting there keeps the side.
+        string right = ((int)GameManager.AreaEnterType.Right).ToString();
+        using var w = InArea(3, p => p.playerAreaEnterType = right);
+        for (int run = 0; run < 3; run++)
+        {
+            if (run > 0) GameWorld.Continue(w.Dir);
+            Assert.Same(Scenes.Areas[3], w.Gm.curPlayerArea);
+            Assert.True(Scenes.Areas[3].gameObject.activeInHierarchy && !Scenes.Areas[0].gameObject.activeInHierarchy);
+            Assert.True(Vector3.Distance(Flat(w.PlayerPos), Flat(Scenes.Areas[3].spawnTransformLeft.position)) < 0.3f, "run " + run + " at " + w.PlayerPos);
+            Game.Quit();
+            Assert.Equal(right, SaveLoadFile.Load().playerAreaEnterType);
+        }
     }
 
     [Fact]
@@ -236,22 +236,30 @@ public class MovementTests
     }
 
     [Fact]
-    public void TheObstacleIsOffWhileThePlayerDodgesOrStandsOnItsLine()
+    public void TheObstacleHoldsThePlayerButNotInADodgeNorOnItsLine()
     {
-        using var w = InArea(1, p => { Sword(p); p.playerGotWings = "1"; p.playerSawDodgePopup = "1"; });
+        using var w = InArea(1, p => { Sword(p); p.playerGotWings = "1"; p.playerSawDodgePopup = "1"; p.playerAreaEnterType = "2"; });
         var obstacle = Scenes.Areas[1].transform.Find("obstacle");
         var box = obstacle.GetComponent<BoxCollider>();
-        Assert.True(box.enabled);
-        WalkUntil(w, () => Vector3.Distance(Flat(w.PlayerPos), Flat(obstacle.position)) < 0.3f, 600, "W");
-        Assert.False(box.enabled);
-        WalkUntil(w, () => Vector3.Distance(Flat(w.PlayerPos), Flat(obstacle.position)) > 1f, 100, "D");
-        w.Run(1);
-        Assert.True(box.enabled);
+        float FromLine() => Vector3.Distance(Flat(w.PlayerPos), Flat(obstacle.position));
+        // A dodge switches it off, even far from it.
         w.Run(2, "Space");
         Assert.True(w.Player.inDodge);
         Assert.False(box.enabled);
         WalkUntil(w, () => !w.Player.inDodge, 200);
         w.Run(1);
         Assert.True(box.enabled);
+        // Walking at it, the player is held at its face until the walk drifts it round the corner,
+        // where coming onto its line switches it off.
+        WalkUntil(w, () => w.PlayerPos.x > obstacle.position.x, 100, "D");
+        bool held = false;
+        for (int i = 0; i < 240; i++)
+        {
+            w.Run(1, "W");
+            held |= w.PlayerPos.z > 1.9f && w.PlayerPos.z < 2.05f && box.enabled;
+            Assert.True(box.enabled == FromLine() > 0.425f, "the collider does not follow the line at " + w.PlayerPos);
+        }
+        Assert.True(held);
+        Assert.True(w.PlayerPos.z > obstacle.position.z, "never round it");
     }
 }

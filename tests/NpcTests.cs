@@ -9,7 +9,7 @@ using Xunit;
 
 public class NpcTests
 {
-    // Saved enter side → spawn: 0 right (1.5, 0), 1 left (-1.5, 0), 2 back (0, -1.5), 3 front (0, 1.5).
+    // Saved enter side → spawn: 0 right (1.5, 0), 1 left (-1.5, 0), 2 back (0, -1.5), 3 front (0, 1.5); home: z -5.
     // The fight popups are seen, so an enemy in the area does not freeze the talk behind one.
     static GameWorld At(int area, int enter, Action<SteamCloudPrefs> save = null) => GameWorld.PastIntro(1, p =>
     {
@@ -106,17 +106,38 @@ public class NpcTests
     {
         using var w = At(0, 3);
         var npc = Npc(NpcText.TextType.WoundedBug);
-        Assert.True(w.RunUntil(() => npc.active, 400, "S", "A"));
+        Assert.True(w.RunUntil(() => npc.active, 400, "W"));
         Assert.False(w.Gm.playerCanGrabStartWeapon);
         Assert.True(SkipTo(w, "good luck!"));
         Assert.False(w.Saw("take my wings as well.."));
         Assert.True(w.RunUntil(() => !npc.active, 200));
         Assert.True(w.Gm.playerCanGrabStartWeapon);
         Assert.False(w.Gm.playerInMonologue);
-        // Until the sword is taken the way out stays shut.
-        w.RunUntil(() => w.PlayerPos.z > 6.5f, 900, "W");
+        // Until the sword is taken the way out stays shut: home's wall holds the player on the ground.
+        Assert.True(w.RunUntil(() => w.PlayerPos.z > Scenes.AreaHalfSize, 900, "W"));
+        w.Run(120, "W");
         Assert.True(w.Saw("leaving: I SHOULD GRAB THAT WEAPON!"));
         Assert.Equal(0, w.Gm.curPlayerArea.myIndex);
+        Assert.True(w.PlayerPos.y > 0.5f && w.PlayerPos.z < Scenes.AreaHalfSize + Scenes.WallGap + 0.1f, "held at " + w.PlayerPos);
+    }
+
+    [Fact]
+    public void WoundedBug_ANewGameMeetsHisStoryBeforeTheExitOrTheSword()
+    {
+        // A new game: the intro leaves the player out of his range, at the back of home.
+        using var w = new GameWorld();
+        w.Run(100);
+        w.Run(2, "E");
+        Assert.True(w.RunUntil(() => w.Gm.inPopup, 1500));
+        w.Run(2, "E");
+        w.Run(10);
+        var npc = Npc(NpcText.TextType.WoundedBug);
+        Assert.False(npc.active);
+        // Straight for the front exit past the sword, tapping E to grab it: his story comes first.
+        for (int i = 0; i < 900 && !npc.active && w.Gm.curPlayerArea == Scenes.Areas[0] && !SetupManager.instance.playerGrabbedWoundedBugWeapon; i++)
+            w.Run(1, i % 2 == 0 ? new[] { "W", "E" } : new[] { "W" });
+        Assert.True(npc.active);
+        Assert.True(w.PlayerPos.z < 0f, "met at " + w.PlayerPos);
     }
 
     [Fact]
@@ -144,7 +165,7 @@ public class NpcTests
         var npc = Npc(NpcText.TextType.WoundedBug);
         Assert.True(w.RunUntil(() => w.Gm.inPopup, 300));
         for (int i = 0; i < 300 && w.Gm.inPopup; i++) w.Run(1, i % 4 == 0 ? new[] { "E" } : new string[0]);
-        Assert.True(w.RunUntil(() => npc.active, 900, "S", "A"));
+        Assert.True(w.RunUntil(() => npc.active, 900, "W"));
         Assert.True(SkipTo(w, "take my wings as well.."));
         Assert.True(SetupManager.instance.playerGotWings);
         w.Run(30);
@@ -243,6 +264,8 @@ public class NpcTests
         using var w = At(4, 0, p => p.playerRedLeafCount = "2");
         var npc = Npc(NpcText.TextType.DarkFrog);
         Assert.True(w.RunUntil(() => npc.active, 400, "W", "D"));
+        // "come closer..": his offers are made within talking range.
+        Assert.True(WalkTo(w, w.Gm.darkFrogCharacter.inputJointMotors[0].transform.position, 2f));
         Assert.True(SkipTo(w, "it's a deal?"));
         Answer(w, "E");
         Assert.True(SkipTo(w, "hehe!"));
@@ -310,12 +333,14 @@ public class NpcTests
         Assert.True(SkipTo(w, "them tasty blue leaves?"));
         Assert.True(w.RunUntil(() => npc.storedString != "them tasty blue leaves?", 200));
         Assert.Equal("you don't?", npc.storedString);
-        // Walking on over the front edge while he talks does not leave the area; once he is done, it does.
-        Assert.True(w.RunUntil(() => w.PlayerPos.z > 6.5f, 600, "W"));
+        // Past the front edge while he talks the player does not leave the area; once he is done, it does.
+        var past = Scenes.Obj("pastFrontEdge", (Transform)null, new Vector3(w.PlayerPos.x, 0f, Scenes.AreaHalfSize + 0.2f)).transform;
+        w.Player.PinToTransform(past);
+        w.Run(30);
         Assert.True(npc.active);
         Assert.Equal(2, w.Gm.curPlayerArea.myIndex);
         Assert.True(w.RunUntil(() => !npc.active, 900));
-        Assert.True(w.RunUntil(() => w.Gm.curPlayerArea.myIndex == 6, 300, "W"));
+        Assert.True(w.RunUntil(() => w.Gm.curPlayerArea.myIndex == 6, 300));
     }
 
     [Fact]

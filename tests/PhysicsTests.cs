@@ -1,5 +1,6 @@
 // The rules the walking rests on: the physics step (joints pulled after CharacterController.Move,
-// gravity and the joint motor's upward force, Linecast) and CustomJointMotor's ground snap.
+// jointed parts turned with the body torque turns, gravity and the joint motor's upward force,
+// Linecast), CharacterController.Move stopping at boxes, and CustomJointMotor's ground snap.
 using UnityEngine;
 using Xunit;
 
@@ -72,6 +73,73 @@ public class PhysicsTests
         Physics.Simulate(0.02f);
         Assert.Equal(0.75f, light.position.z, 3);
         Assert.Equal(0.75f, heavy.position.z, 3);
+    }
+
+    static float Heading(Rigidbody b) => Mathf.Atan2(b.transform.forward.x, b.transform.forward.z) * Mathf.Rad2Deg;
+
+    [Fact]
+    public void PartsJointedToABodyThatTorqueTurnsTurnWithIt()
+    {
+        // As the example's rigs are joined: pelvis -> knee -> foot (each joint on the upper part),
+        // and an arm whose joint hangs it from the pelvis.
+        var pelvis = Body("pelvis", new Vector3(0f, 1f, 0f));
+        var knee = Body("knee", new Vector3(0f, 0.5f, 0f));
+        var foot = Body("foot", Vector3.zero);
+        foot.gameObject.AddComponent<CharacterController>();
+        var arm = Body("arm", new Vector3(0.3f, 1.2f, 0f));
+        var frozen = Body("frozen", new Vector3(0f, 0.5f, 1f));
+        frozen.isKinematic = true;
+        Join(pelvis, knee, Vector3.zero, new Vector3(0f, 0.5f, 0f));
+        Join(knee, foot, Vector3.zero, new Vector3(0f, 0.5f, 0f));
+        Join(arm, pelvis, Vector3.zero, new Vector3(0.3f, 0.2f, 0f));
+        Join(pelvis, frozen, Vector3.zero, Vector3.zero);
+        // The foot starts turned a quarter from the knee: it keeps that offset.
+        foot.rotation = Quaternion.Euler(0f, 90f, 0f);
+        Physics.Simulate(0.02f);
+
+        pelvis.AddTorque(new Vector3(0f, 200f, 0f));
+        Physics.Simulate(0.02f);
+        float turned = Heading(pelvis);
+        Assert.True(turned > 1f, "the pelvis did not turn");
+        Assert.Equal(turned, Heading(knee), 2);
+        Assert.Equal(turned, Heading(arm), 2);
+        Assert.Equal(turned + 90f, Heading(foot), 2);
+        Assert.Equal(0f, Heading(frozen), 2);
+        Assert.Equal(Vector3.zero, foot.position);
+
+        // A part turned by hand, with no torque, turns nothing.
+        knee.rotation = Quaternion.Euler(0f, -30f, 0f);
+        Physics.Simulate(0.02f);
+        Assert.Equal(turned + 90f, Heading(foot), 2);
+    }
+
+    [Fact]
+    public void MoveStopsAtTheFaceOfABoxItWouldEnterButNotInOneItIsInside()
+    {
+        var ground = Box(new Vector3(0f, -0.5f, 0f), Ground);
+        ground.size = new Vector3(20f, 1f, 20f);
+        var wall = Box(new Vector3(0f, 0.5f, 2f), Wall);
+        var foot = new GameObject("foot");
+        foot.transform.position = new Vector3(0f, 0.075f, 0f);
+        var controller = foot.AddComponent<CharacterController>();
+
+        // Over the ground, then up to the wall's face; the sideways part of the move goes on.
+        Assert.Equal(CollisionFlags.None, controller.Move(new Vector3(0f, 0f, 1f)));
+        Assert.Equal(CollisionFlags.Sides, controller.Move(new Vector3(0.5f, 0f, 1f)));
+        Assert.Equal(0.5f, foot.transform.position.x, 3);
+        Assert.Equal(1.5f, foot.transform.position.z, 2);
+        Assert.True(foot.transform.position.z < 1.5f);
+        // Down onto the ground: it stops at the surface.
+        Assert.Equal(CollisionFlags.Below, controller.Move(new Vector3(0f, -0.5f, 0f)));
+        Assert.Equal(0f, foot.transform.position.y, 2);
+        // A foot sunk into the ground walks on; a switched-off wall stops nothing.
+        foot.transform.position = new Vector3(-3f, -0.05f, 0f);
+        controller.Move(new Vector3(0f, 0f, 1f));
+        Assert.Equal(1f, foot.transform.position.z, 3);
+        wall.enabled = false;
+        foot.transform.position = new Vector3(0f, 0.075f, 1f);
+        controller.Move(new Vector3(0f, 0f, 2f));
+        Assert.Equal(3f, foot.transform.position.z, 3);
     }
 
     [Fact]

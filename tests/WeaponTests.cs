@@ -42,6 +42,15 @@ public class WeaponTests
         return false;
     }
 
+    /// <summary>Walks into the wounded bug's story, which stands between the player and the start sword, and skips its lines with E.</summary>
+    static void PastTheWoundedBug(GameWorld w)
+    {
+        var story = Scenes.NpcTexts.First(n => n.myTextType == NpcText.TextType.WoundedBug);
+        Assert.True(w.RunUntil(() => story.active, 300, "W"));
+        for (int i = 0; i < 900 && story.active; i++) w.Run(1, i % 3 == 0 ? new[] { "E" } : new string[0]);
+        Assert.False(story.active);
+    }
+
     static IEnumerable<T> All<T>() where T : Component =>
         Host.AllGameObjects.Where(g => g.activeInHierarchy).Select(g => g.GetComponent<T>()).Where(c => c != null);
 
@@ -66,6 +75,7 @@ public class WeaponTests
         using var w = Play(debug: true, save: p => p.playerSawAttackPopup = "1");
         var start = Lying("bamboo blade");
         Assert.True(w.RunUntil(() => start.landed, 200));
+        PastTheWoundedBug(w);
         Assert.True(WalkTo(w, start.transform.position, 0.6f));
         w.Run(5);
         Assert.True(w.Saw("weapon marker: LVL 1 | DMG 3 | SPD 1 | DUR 4"));
@@ -233,6 +243,26 @@ public class WeaponTests
     }
 
     [Fact]
+    public void Leaves_TakenStayTakenWhenAnotherRegistersBeforeTheirAreaShows()
+    {
+        // In stream west with the meadow's blue leaf taken; a leaf registers here (debug B) first.
+        using var w = Play(true, p =>
+        {
+            p.playerAreaIndex = "3";
+            p.playerAreaEnterType = ((int)GameManager.AreaEnterType.Right).ToString();
+            p.leafCurrencyIndexGrabbed.Add("1");
+            p.playerBlueLeafCount = "1";
+        });
+        w.Run(2, "B");
+        w.Run(60);
+        Assert.True(w.RunUntil(() => w.Gm.curPlayerArea == Scenes.Areas[1], 600, "A"));
+        w.Run(60);
+        LeafCurrency Leaf(string name) => All<LeafCurrency>().First(l => l.name == name);
+        Assert.True(Leaf("leafBlue").grabbed);
+        Assert.False(Leaf("leafGreen").grabbed || Leaf("leafRed").grabbed);
+    }
+
+    [Fact]
     public void HealthUpgrade_AddsTwoRefillsAndIsKeptThroughDeathAndReload()
     {
         using var w = Play(debug: true, save: p =>
@@ -289,6 +319,7 @@ public class WeaponTests
         });
         var start = Lying("bamboo blade");
         Assert.True(w.RunUntil(() => start.landed, 200));
+        PastTheWoundedBug(w);
         Assert.True(WalkTo(w, start.transform.position, 0.6f));
         w.Run(2, "E");
         w.Run(2);

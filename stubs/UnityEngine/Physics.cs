@@ -1,7 +1,8 @@
 // Stand-in for UnityEngine's physics (Rigidbody, joints, colliders, CharacterController, Physics):
-// a plain step that integrates bodies, pulls joint anchors together in a few position passes,
-// moves character controllers at once, and answers Linecast against colliders by layer.
-// No collision response, no triggers.
+// a plain step that integrates bodies, pulls joint anchors together in a few position passes and
+// turns jointed parts with the part that turns them; character controllers move at once but stop
+// at box colliders; Linecast answers against colliders by layer. No other collision response, no
+// triggers.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -76,11 +77,24 @@ namespace UnityEngine
 
         protected override void CopyShape(Collider target) { var c = (CharacterController)target; c.radius = radius; c.height = height; }
 
-        /// <summary>Moves the transform at once; nothing stops it.</summary>
+        /// <summary>
+        /// Moves the transform at once, one axis after the other, each up to the face of an enabled
+        /// BoxCollider it would enter; a box it is already inside (the ground under a foot) does not stop it.
+        /// </summary>
         public CollisionFlags Move(Vector3 motion)
         {
-            transform.position += motion;
-            return CollisionFlags.None;
+            var flags = CollisionFlags.None;
+            Vector3[] steps = { new Vector3(motion.x, 0f, 0f), new Vector3(0f, 0f, motion.z), new Vector3(0f, motion.y, 0f) };
+            foreach (var step in steps)
+            {
+                if (step == Vector3.zero) continue;
+                Vector3 from = transform.position;
+                float allowed = Physics.BoxFreeDistance(from, step);
+                if (allowed < step.magnitude)
+                    flags |= step.y == 0f ? CollisionFlags.Sides : step.y < 0f ? CollisionFlags.Below : CollisionFlags.Above;
+                transform.position = from + step.normalized * allowed;
+            }
+            return flags;
         }
 
         internal override void WorldBox(out Vector3 c, out Vector3 halfExtents, out Quaternion rotation)
@@ -159,6 +173,8 @@ namespace UnityEngine
         Vector3 connected;
         bool connectedSet;
         Rigidbody body;
+        /// <summary>The connected body's heading less this body's, taken at the first physics step the joint is live.</summary>
+        internal float? yawOffset;
 
         public Joint() { Physics.joints.Add(this); }
 
@@ -182,7 +198,7 @@ namespace UnityEngine
             j.body = body != null && map.TryGetValue(body, out var mapped) ? (Rigidbody)mapped : body;
             j.anchor = anchor; j.axis = axis; j.autoConfigureConnectedAnchor = autoConfigureConnectedAnchor;
             j.enableCollision = enableCollision; j.enablePreprocessing = enablePreprocessing;
-            j.connected = connected; j.connectedSet = connectedSet;
+            j.connected = connected; j.connectedSet = connectedSet; j.yawOffset = yawOffset;
             CopyDrives(j);
         }
 
@@ -243,21 +259,108 @@ namespace UnityEngine
 
         static bool Live(Component c) => !c.destroyed && c.gameObject != null && !c.gameObject.destroyed && c.gameObject.activeInHierarchy;
 
-        /// <summary>One fixed step: integrate bodies, then pull joints together.</summary>
+        /// <summary>One fixed step: integrate bodies, pull joints together, then turn jointed parts with the bodies that torque turned.</summary>
         public static void Simulate(float dt)
         {
             bodies.RemoveAll(b => b.destroyed);
             joints.RemoveAll(j => j.destroyed);
             colliders.RemoveAll(c => c.destroyed);
+            foreach (var j in joints)
+            {
+                var own = j.GetComponent<Rigidbody>();
+                if (j.yawOffset == null && Live(j) && own != null && j.connectedBody != null && Heading(own, out float ownYaw) && Heading(j.connectedBody, out float connectedYaw))
+                    j.yawOffset = Turn(ownYaw, connectedYaw);
+            }
+            var turned = new List<Rigidbody>();
             foreach (var b in bodies.ToArray())
             {
                 if (!Live(b)) continue;
                 if (b.isKinematic) { b.force = b.acceleration = b.torque = Vector3.zero; continue; }
+                if (b.torque != Vector3.zero) turned.Add(b);
                 Integrate(b, dt);
             }
             for (int pass = 0; pass < jointPasses; pass++)
                 foreach (var j in joints.ToArray())
                     if (Live(j)) Solve(j, dt);
+            TurnJointedParts(turned);
+        }
+
+        /// <summary>
+        /// A joint keeps the heading (the turn about the vertical) between its two parts: starting
+        /// from the bodies that torque turned this step, each part reached through a joint takes the
+        /// heading of the part it is reached from, so a foot faces the way its character's pelvis faces.
+        /// A kinematic part is not turned.
+        /// </summary>
+        static void TurnJointedParts(List<Rigidbody> turned)
+        {
+            var byBody = new Dictionary<Rigidbody, List<Joint>>();
+            foreach (var j in joints)
+            {
+                var own = j.GetComponent<Rigidbody>();
+                if (!Live(j) || own == null || j.connectedBody == null || !Live(j.connectedBody)) continue;
+                foreach (var b in new[] { own, j.connectedBody })
+                {
+                    if (!byBody.TryGetValue(b, out var list)) byBody[b] = list = new List<Joint>();
+                    list.Add(j);
+                }
+            }
+            var reached = new HashSet<Rigidbody>(turned);
+            var queue = new Queue<Rigidbody>(turned);
+            while (queue.Count > 0)
+            {
+                var from = queue.Dequeue();
+                if (!byBody.TryGetValue(from, out var attached)) continue;
+                foreach (var j in attached)
+                {
+                    var own = j.GetComponent<Rigidbody>();
+                    var other = own == from ? j.connectedBody : own;
+                    if (!reached.Add(other)) continue;
+                    if (Heading(own, out float ownYaw) && Heading(j.connectedBody, out float connectedYaw))
+                    {
+                        if (j.yawOffset != null && !other.isKinematic)
+                        {
+                            float target = other == own ? connectedYaw - j.yawOffset.Value : ownYaw + j.yawOffset.Value;
+                            float current = other == own ? ownYaw : connectedYaw;
+                            other.transform.rotation = Quaternion.AngleAxis(Turn(current, target), Vector3.up) * other.transform.rotation;
+                        }
+                    }
+                    queue.Enqueue(other);
+                }
+            }
+        }
+
+        /// <summary>The shortest turn in degrees from one heading to another.</summary>
+        static float Turn(float from, float to)
+        {
+            float d = (to - from) % 360f;
+            if (d > 180f) d -= 360f;
+            if (d < -180f) d += 360f;
+            return d;
+        }
+
+        /// <summary>The body's heading in degrees about the vertical; false while its forward points nearly straight up or down.</summary>
+        static bool Heading(Rigidbody b, out float yaw)
+        {
+            Vector3 f = b.transform.forward;
+            yaw = Mathf.Atan2(f.x, f.z) * Mathf.Rad2Deg;
+            return f.x * f.x + f.z * f.z > 0.01f;
+        }
+
+        /// <summary>How far a point may go along a step before it enters an enabled BoxCollider that it is not already inside.</summary>
+        internal static float BoxFreeDistance(Vector3 from, Vector3 step)
+        {
+            float length = step.magnitude, allowed = length;
+            foreach (var c in colliders)
+            {
+                if (!(c is BoxCollider) || !c.enabled || !Live(c)) continue;
+                c.WorldBox(out var center, out var half, out var rot);
+                var inv = Quaternion.Inverse(rot);
+                Vector3 o = inv * (from - center);
+                if (Mathf.Abs(o.x) <= half.x && Mathf.Abs(o.y) <= half.y && Mathf.Abs(o.z) <= half.z) continue;
+                if (SegmentBox(o, inv * step, half, out float t, out _))
+                    allowed = Mathf.Min(allowed, Mathf.Max(0f, t * length - 0.001f));
+            }
+            return allowed;
         }
 
         static void Integrate(Rigidbody b, float dt)
