@@ -296,6 +296,18 @@ public class CombatTests
     }
 
     [Fact]
+    public void BeetleDigsToAPlayerRoundItsWallAndHitsForThree()
+    {
+        using var w = Play(In(8, 1, p => { p.bossesDefeatedCount = "2"; p.defeatedFrog = p.defeatedWasp = "1"; }));
+        var beetle = Enemy(w, "hourglassBeetle");
+        Assert.True(WalkTo(w, () => new Vector3(2.5f, 0f, -1.5f), 0.3f, 300));
+        Assert.True(WalkTo(w, () => new Vector3(2.5f, 0f, 1f), 0.3f, 300));
+        Until(w, () => beetle.inDigAttack, 900);
+        Until(w, () => w.Saw("damage Player 3"), 600);
+        Assert.False(beetle.stunned);
+    }
+
+    [Fact]
     public void GinsengSendsThePlayerHomeThroughTheAmbush()
     {
         // The ginseng not yet taken drops again from the beetle's corpse.
