@@ -55,19 +55,23 @@ public sealed class GameWorld : IDisposable
     public static GameWorld PastIntro(int seed = 1, Action<SteamCloudPrefs> save = null)
     {
         var w = new GameWorld(seed, false, p => { p.playerSawIntro = "1"; p.playerSawMovementPopup = "1"; save?.Invoke(p); });
-        w.Run(100);
-        w.Run(2, "E");
-        w.Run(300);
+        w.PastTitle();
         return w;
     }
 
-    /// <summary>Starts the game again on the data folder and continues the save past the title, as PastIntro does.</summary>
-    public static void Continue(string dir)
+    /// <summary>Starts the game again on this data folder and continues its save past the title.</summary>
+    public void Continue()
     {
-        Game.Start(dir, 1, false);
-        Game.Hold(100);
-        Game.Hold(2, "E");
-        Game.Hold(300);
+        Game.Start(Dir, 1, false);
+        PastTitle();
+    }
+
+    /// <summary>E on the title, then the camera's area-enter effect over.</summary>
+    void PastTitle()
+    {
+        Run(100);
+        Run(2, "E");
+        Run(300);
     }
 
     public void Dispose()

@@ -178,7 +178,7 @@ public class MovementTests
         using var w = InArea(3, p => p.playerAreaEnterType = right);
         for (int run = 0; run < 3; run++)
         {
-            if (run > 0) GameWorld.Continue(w.Dir);
+            if (run > 0) w.Continue();
             Assert.Same(Scenes.Areas[3], w.Gm.curPlayerArea);
             Assert.True(Scenes.Areas[3].gameObject.activeInHierarchy && !Scenes.Areas[0].gameObject.activeInHierarchy);
             Assert.True(Vector3.Distance(Flat(w.PlayerPos), Flat(Scenes.Areas[3].spawnTransformLeft.position)) < 0.3f, "run " + run + " at " + w.PlayerPos);

@@ -267,8 +267,9 @@ namespace UnityEngine
             colliders.RemoveAll(c => c.destroyed);
             foreach (var j in joints)
             {
+                if (j.yawOffset != null || !Live(j) || j.connectedBody == null) continue;
                 var own = j.GetComponent<Rigidbody>();
-                if (j.yawOffset == null && Live(j) && own != null && j.connectedBody != null && Heading(own, out float ownYaw) && Heading(j.connectedBody, out float connectedYaw))
+                if (own != null && Heading(own, out float ownYaw) && Heading(j.connectedBody, out float connectedYaw))
                     j.yawOffset = Turn(ownYaw, connectedYaw);
             }
             var turned = new List<Rigidbody>();
@@ -315,14 +316,11 @@ namespace UnityEngine
                     var own = j.GetComponent<Rigidbody>();
                     var other = own == from ? j.connectedBody : own;
                     if (!reached.Add(other)) continue;
-                    if (Heading(own, out float ownYaw) && Heading(j.connectedBody, out float connectedYaw))
+                    if (j.yawOffset != null && !other.isKinematic && Heading(own, out float ownYaw) && Heading(j.connectedBody, out float connectedYaw))
                     {
-                        if (j.yawOffset != null && !other.isKinematic)
-                        {
-                            float target = other == own ? connectedYaw - j.yawOffset.Value : ownYaw + j.yawOffset.Value;
-                            float current = other == own ? ownYaw : connectedYaw;
-                            other.transform.rotation = Quaternion.AngleAxis(Turn(current, target), Vector3.up) * other.transform.rotation;
-                        }
+                        float target = other == own ? connectedYaw - j.yawOffset.Value : ownYaw + j.yawOffset.Value;
+                        float current = other == own ? ownYaw : connectedYaw;
+                        other.transform.rotation = Quaternion.AngleAxis(Turn(current, target), Vector3.up) * other.transform.rotation;
                     }
                     queue.Enqueue(other);
                 }
