@@ -56,8 +56,8 @@ public class AmbientAudioManager : MonoBehaviour {
 							myAudioSources [i].volume = newVol;
 
 							// Lists stay index-aligned. A source is disabled once below 0.0125
-							// whenever its target is more than 0.025 under its original volume.
-							if (target < myVolumesOriginal[i] - 0.025f) {
+							// while it fades out.
+							if (!audioOn) {
 								if (myAudioSources [i].volume <= 0.0125f) {
 									myAudioSources [i].enabled = false;
 								}

@@ -3034,6 +3034,7 @@ public class CharacterMotor : MonoBehaviour {
         }
         focusTransform = null;
         focusCharacter = null;
+        waspInSting = false;
         hostile = false;
     }
     public void ApplyExternalForce(Vector3 _dir, float _force) {

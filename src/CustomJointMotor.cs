@@ -249,11 +249,11 @@ public class CustomJointMotor : MonoBehaviour{
 	
 	public void UnFreeze(bool _storeVelocity){
 		if(myRigidbody != null){
+			myRigidbody.isKinematic = false;
 			if(_storeVelocity){
 				myRigidbody.velocity = rigidbodyVelocityStored;
 				myRigidbody.angularVelocity = rigidbodyAngularVelocityStored;
 			}
-			myRigidbody.isKinematic = false;
 			freeze = false;
 		}
 	}
@@ -276,7 +276,7 @@ public class CustomJointMotor : MonoBehaviour{
 		
 		if(mySphereCollider != null){
 			mySphereCollider.enabled = true;
-			mySphereCollider.material = null;
+			mySphereCollider.material = physicsMaterialRagdoll;
 		}
 		if(myCharacterController != null)
 			myCharacterController.enabled = false;

@@ -2731,17 +2731,17 @@ public class GameManager : MonoBehaviour
 
         if (goingToOtherArea)
         {
-            // The area swap and the player move happen only once the screen is nearly black (alpha
-            // 0.975), so the jump is never seen. readiedCamera stops them repeating.
-            if (!readiedCamera && screenOverlayColor.a >= 0.975f)
+            // The area swap and the player move happen once the screen is nearly black (alpha
+            // 0.975), or at the latest when the transition's frames run out. readiedCamera stops
+            // them repeating.
+            if (!readiedCamera && (screenOverlayColor.a >= 0.975f || areaGoToCounter >= areaGoToDur))
             {
                 mainCameraScript.EnterArea();
                 UpdateToNewArea();
                 readiedCamera = true;
             }
 
-            // GoToArea runs after 30 frames whether or not the overlay has reached black. If the
-            // swap has not happened by then, UpdateToNewArea is never called for this transition.
+            // GoToArea runs after 30 frames whether or not the overlay has reached black.
             if (areaGoToCounter < areaGoToDur)
             {
                 areaGoToCounter++;

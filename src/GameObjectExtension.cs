@@ -52,7 +52,7 @@ public static class GameObjectExtension
 		
 		// Only public instance fields, inherited ones included; properties and private fields keep
 		// the new component's defaults.
-		FieldInfo[] fields = type.GetFields ();
+		FieldInfo[] fields = type.GetFields (BindingFlags.Public | BindingFlags.Instance);
 		foreach (FieldInfo field in fields)
 		{
 			field.SetValue (copy, field.GetValue (original));

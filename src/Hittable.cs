@@ -120,7 +120,7 @@ public class Hittable : MonoBehaviour
             }
 
             // Any damaging hit on the player resets playerHitCounter.
-            if(myCharacterMotor.playerControlled)
+            if(myCharacterMotor != null && myCharacterMotor.playerControlled)
             {
                 GameManager.instance.playerHitCounter = 0;
             }

@@ -173,9 +173,9 @@ public class PlayerInput : MonoBehaviour
         if (controllerConnected)
         {
             // The stick is added on top of the keyboard axis, so both together can exceed 1, e.g.
-            // 1 + 1 * 0.425 = 1.425.
-            inputH += (float)inputDevices[0].LeftStickX * 0.425f;
-            inputV += (float)inputDevices[0].LeftStickY * 0.425f;
+            // 1 + 1 = 2.
+            inputH += (float)inputDevices[0].LeftStickX;
+            inputV += (float)inputDevices[0].LeftStickY;
         }
 
         mouseX = Input.GetAxis("Mouse X");

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -257,10 +258,9 @@ public class ProgressManager : MonoBehaviour
         curLoadedData.playerSawOutro = sawOutro == 1 ? true : false;
 
         float globalTimer = 0;
-        // Parsed with the current culture, while the value was written with string concatenation,
-        // also culture dependent. A timer like 12.5 stored under one decimal separator and read
-        // under another parses as 0 or as a wrong value.
-        float.TryParse(LocalStorage.globalTimer, out globalTimer);
+        // Written and parsed with the invariant culture, so a timer like 12.5 reads back the same
+        // under any decimal separator.
+        float.TryParse(LocalStorage.globalTimer, NumberStyles.Float, CultureInfo.InvariantCulture, out globalTimer);
         curLoadedData.globalTimer = globalTimer;
 
         int gotWings = 0;
@@ -513,9 +513,8 @@ public class ProgressManager : MonoBehaviour
 
     /// <summary>
     /// Copies LocalStorage into SteamStorage and writes it to disk. Scalar fields are always
-    /// overwritten, but list fields are only replaced when the LocalStorage list is non-empty, so
-    /// an emptied list in LocalStorage does not clear the one already in SteamStorage. For example,
-    /// if the last stored weapon is removed, the file keeps the old weapon list.
+    /// overwritten, and list fields are replaced whenever the LocalStorage list exists, so an
+    /// emptied list in LocalStorage also clears the one in SteamStorage.
     /// </summary>
     public void SaveData()
     {
@@ -529,7 +528,7 @@ public class ProgressManager : MonoBehaviour
 
         // As elsewhere, the eight weapon lists are indexed in parallel up to the unique ID count
         // and must match in length.
-        if (LocalStorage.playerWeaponsUniqueID != null && LocalStorage.playerWeaponsUniqueID.Count > 0)
+        if (LocalStorage.playerWeaponsUniqueID != null)
         {
             SteamStorage.playerWeaponsUniqueID = new List<string>();
             SteamStorage.playerWeaponsTypeIndex = new List<string>();
@@ -561,7 +560,7 @@ public class ProgressManager : MonoBehaviour
         SteamStorage.playerWeaponReceiveDurabilityString = LocalStorage.playerWeaponReceiveDurabilityString;
         SteamStorage.playerWeaponReceiveTypeIndex = LocalStorage.playerWeaponReceiveTypeIndex;
         SteamStorage.playerWeaponReceiveClassIndex = LocalStorage.playerWeaponReceiveClassIndex;
-        if (LocalStorage.healthUpgradesIndexGrabbed != null && LocalStorage.healthUpgradesIndexGrabbed.Count > 0)
+        if (LocalStorage.healthUpgradesIndexGrabbed != null)
         {
             SteamStorage.healthUpgradesIndexGrabbed = new List<string>();
 
@@ -571,7 +570,7 @@ public class ProgressManager : MonoBehaviour
             }
         }
 
-        if (LocalStorage.leafCurrencyIndexGrabbed != null && LocalStorage.leafCurrencyIndexGrabbed.Count > 0)
+        if (LocalStorage.leafCurrencyIndexGrabbed != null)
         {
             SteamStorage.leafCurrencyIndexGrabbed = new List<string>();
 
@@ -581,7 +580,7 @@ public class ProgressManager : MonoBehaviour
             }
         }
 
-        if (LocalStorage.enemyIndexDefeated != null && LocalStorage.enemyIndexDefeated.Count > 0)
+        if (LocalStorage.enemyIndexDefeated != null)
         {
             SteamStorage.enemyIndexDefeated = new List<string>();
 
@@ -729,7 +728,7 @@ public class ProgressManager : MonoBehaviour
             {
                 LocalStorage.playerSawIntro = SetupManager.instance.playerSawIntro == true ? "1" : "0";
                 LocalStorage.playerSawOutro = SetupManager.instance.playerSawOutro == true ? "1" : "0";
-                LocalStorage.globalTimer = SetupManager.instance.globalTime + "";
+                LocalStorage.globalTimer = SetupManager.instance.globalTime.ToString(CultureInfo.InvariantCulture);
 
                 LocalStorage.playerGotWings = SetupManager.instance.playerGotWings == true ? "1" : "0";
                 LocalStorage.playerWeaponEquippedIndex = GameManager.instance.playerCharacter.weaponEquippedIndex + "";

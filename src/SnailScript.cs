@@ -149,10 +149,12 @@ public class SnailScript : MonoBehaviour {
 					posCur.x += dirVec.x * move;
 					posCur.z += dirVec.z * move;
 
-					// The content is turned to look against the travel direction; when the snail
-					// is on the target, dirVec is zero and LookRotation receives a zero vector.
-					Quaternion targetRot = Quaternion.LookRotation(-dirVec);
-					rotCur = Quaternion.Lerp(rotCur, targetRot, 0.75f * Time.deltaTime);
+					// The content is turned to look against the travel direction; on the target
+					// dirVec is zero and the facing is kept.
+					if(dirVec != Vector3.zero){
+						Quaternion targetRot = Quaternion.LookRotation(-dirVec);
+						rotCur = Quaternion.Lerp(rotCur, targetRot, 0.75f * Time.deltaTime);
+					}
 				}
 
 

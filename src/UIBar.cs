@@ -154,7 +154,7 @@ public class UIBar : MonoBehaviour
                 if (myBarType == BarType.Weapon)
                 {
                     // Weapon bars discard the smoothed value, so they show no trailing lag.
-                    curValueOld = curValue;
+                    curValueOld = convertVal;
                 }
 
             }

@@ -91,9 +91,7 @@ public class WeaponMarker : MonoBehaviour
             myTransform = this.transform;
         }
 
-        // weaponFollow is dereferenced here before the null checks below, so a marker with no
-        // weaponFollow throws every frame; the inner checks only guard later reassignment.
-        if (weaponFollow.initialized && !GameManager.instance.inPopup && !GameManager.instance.playerInMonologue && !GameManager.instance.inMenu)
+        if (weaponFollow != null && weaponFollow.initialized && !GameManager.instance.inPopup && !GameManager.instance.playerInMonologue && !GameManager.instance.inMenu)
         {
             if (weaponFollow != null)
             {

@@ -217,6 +217,7 @@ public class WeaponScript : MonoBehaviour
             // Copy the chosen data back into the public fields so later reads (UpdateGraphics uses
             // myWeaponClass and myWeaponType) match myWeaponData.
             damage = myWeaponData.damage;
+            speed = myWeaponData.speed;
             durability = myWeaponData.durability;
             improveIndex = myWeaponData.improveIndex;
             expNeeded = myWeaponData.expNeeded;
@@ -249,7 +250,10 @@ public class WeaponScript : MonoBehaviour
         durabilityCur = durabilityMax;
 
         // fill in
-        trailEndTransform = rotatePartTransform.Find("trailEnd");
+        if (rotatePartTransform != null)
+        {
+            trailEndTransform = rotatePartTransform.Find("trailEnd");
+        }
         trailEndLocalPos = Vector3.zero;
 
         // fill in
@@ -285,13 +289,12 @@ public class WeaponScript : MonoBehaviour
                         if (t1 != null)
                         {
                             // state
-                            baseGameObjects.Add(new List<List<GameObject>>());
+                            baseGameObjects[i].Add(new List<GameObject>());
 
                             // item
                             int k = 0;
                             foreach (Transform t2 in t1)
                             {
-                                baseGameObjects[j].Add(new List<GameObject>());
                                 if (t2 != null)
                                 {
                                     baseGameObjects[i][j].Add(t2.gameObject);
@@ -432,7 +435,7 @@ public class WeaponScript : MonoBehaviour
 
         // classes //
 
-        for (int i = 0; i < baseGameObjects.Count; i++)
+        for (int i = 0; baseGameObjects != null && i < baseGameObjects.Count; i++)
         {
             // determine
             bool isValidClass = false;
@@ -1016,7 +1019,7 @@ public class WeaponScript : MonoBehaviour
         landed = false;
 
         // audio
-        if (GameManager.instance.showPlayerUICounter >= GameManager.instance.showPlayerUIDur && !_playSound && GameManager.instance.screenOverlayMeshRenderer.material.color.a <= 0.025f)
+        if (GameManager.instance.showPlayerUICounter >= GameManager.instance.showPlayerUIDur && _playSound && GameManager.instance.screenOverlayMeshRenderer.material.color.a <= 0.025f)
         {
             AudioManager.instance.PlaySound(GameManager.instance.globalAudioSource, AudioManager.instance.weaponPartSpin0[0], 0.7f, 1.2f, 0.7f, 0.75f);
         }

@@ -268,14 +268,37 @@ public class CombatTests
     [Fact]
     public void WaspFliesStingsAndFalls()
     {
-        using var w = Play(In(7, 50, p => { p.bossesDefeatedCount = "1"; p.defeatedFrog = "1"; }));
+        using var w = Play(In(7, 50, p => { p.bossesDefeatedCount = "1"; p.defeatedFrog = "1"; for (int i = 0; i < 5; i++) p.healthUpgradesIndexGrabbed.Add((90 + i).ToString()); }));
         var wasp = Enemy(w, "wasp");
         Assert.True(wasp.inDodge && Pos(wasp).y > 1.2f);
         Assert.True(Approach(w, () => Pos(wasp), 1.5f, () => wasp.hostile, 600));
         Until(w, () => wasp.waspInSting, 600);
-        Until(w, () => Hp(w) < 10, 200);
-        Assert.True(Fight(w, wasp, 40));
+        Until(w, () => Hp(w) < 20, 200);
+        // It flies and blocks: the attack is held and let go as a sting dives, when it can't block.
+        for (int i = 0; i < 3 && !wasp.dead; i++)
+        {
+            Assert.True(Approach(w, () => Pos(wasp), 1f, () => wasp.waspInSting && wasp.waspInStingCounter >= 40, 600, "Mouse0"));
+            w.Run(25);
+        }
+        w.Run(2);
+        Assert.True(wasp.dead && !w.Player.dead);
         BossDown(w, SetupManager.instance.playerDefeatedWasp, 2, "WASPKILLED");
+    }
+
+    [Fact]
+    public void AWaspMidStingStopsWhenItsTargetFalls()
+    {
+        using var w = new GameWorld(1, true, In(7, 50, p => { p.bossesDefeatedCount = "1"; p.defeatedFrog = "1"; }));
+        w.Run(100);
+        w.Run(2, "E");
+        var wasp = Enemy(w, "wasp");
+        Assert.True(Approach(w, () => Pos(wasp), 1.5f, () => wasp.hostile, 600));
+        Until(w, () => wasp.waspInSting, 600);
+        Tap(w, "U");
+        w.Run(10);
+        Assert.True(w.Player.dead);
+        Assert.False(wasp.waspInSting);
+        Assert.True(Host.ExceptionCount == 0, Host.LastException?.ToString());
     }
 
     [Fact]

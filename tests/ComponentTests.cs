@@ -9,6 +9,7 @@ public class ComponentTests : IDisposable
 {
     public class Probe : MonoBehaviour
     {
+        public const int Max = 3;
         public int count;
         float secret;
         public string Label { get => name; set => name = value; }
@@ -246,6 +247,17 @@ public class ComponentTests : IDisposable
         d.UnFreeze();
         Frames(300);
         Near(Rest, d.bodyTransform.position);
+    }
+
+    [Fact]
+    public void Dummy_AHitWithDamageFreezesAndShovesIt()
+    {
+        var d = SettledDummy();
+        new GameObject("prefabs").AddComponent<PrefabManager>().damageMarkerPrefabs = new[] { new GameObject("marker") };
+        d.myHittableScript.myHitDir = Vector3.right;
+        d.myHittableScript.Hit(new GameObject("hitter").transform, 1, false, null, false, false);
+        Assert.True(d.freeze);
+        Assert.True(d.externalVelocityTarget.x > 0f);
     }
 
     [Fact]

@@ -72,7 +72,7 @@ public class MovementTests
         var back = Step(60, "S");
         Assert.True(Vector3.Dot(back, -inputRef.forward) > 1f, "S " + back);
         var left = Step(60, "Pad.LeftStick=-1,0");
-        Assert.True(Vector3.Dot(left, -inputRef.right) > 0.3f, "pad " + left);
+        Assert.True(Vector3.Dot(left, -inputRef.right) > 1.5f, "pad " + left);
         Step(60, "A");
         Assert.True(lowest > 0.5f && leastUpright > 0.9f, "pelvis low " + lowest + " tilted " + leastUpright);
 
@@ -226,6 +226,7 @@ public class MovementTests
             Assert.True(w.Gm.rainImageEffect.Strength > 0.15f);
             Assert.Equal(0.5f * 0.5f, sources[0].volume, 2);
             Assert.Equal(0.25f * 0.5f, sources[1].volume, 2);
+            Assert.True(sources[0].enabled && sources[1].enabled, "ambience switched off below full volume");
 
             WalkUntil(w, () => w.Gm.curPlayerArea == Scenes.Areas[1], 600, "D");
             Assert.False(w.Gm.playerInRainArea);

@@ -75,6 +75,10 @@ public class WeaponTests
         using var w = Play(debug: true, save: p => p.playerSawAttackPopup = "1");
         var start = Lying("bamboo blade");
         Assert.True(w.RunUntil(() => start.landed, 200));
+        // Its bases are kept by class, then type, then item.
+        Assert.Equal(Enum.GetNames(typeof(WeaponData.WeaponClass)).Length, start.baseGameObjects.Count);
+        Assert.All(start.baseGameObjects, c => Assert.Equal(Enum.GetNames(typeof(WeaponData.WeaponType)).Length, c.Count));
+        Assert.All(start.baseGameObjects, c => Assert.All(c, t => Assert.Equal(5, t.Count)));
         PastTheWoundedBug(w);
         Assert.True(WalkTo(w, start.transform.position, 0.6f));
         w.Run(5);
@@ -105,6 +109,18 @@ public class WeaponTests
         Assert.True(w.RunUntil(() => back.landed, 200));
         w.Run(5);
         Assert.True(w.Saw("weapon marker: LVL -1 | DMG -3 | SPD -4 | DUR ~"));
+    }
+
+    [Fact]
+    public void AWeaponWithoutItsContentInitsAndAMarkerWithoutAWeaponWaits()
+    {
+        using var w = Play();
+        var bare = new GameObject("bare").AddComponent<WeaponScript>();
+        bare.Init(true, false);
+        Assert.True(bare.initialized);
+        PrefabManager.instance.SpawnPrefabAsGameObject(PrefabManager.instance.weaponMarkerPrefabs[0], w.PlayerPos, Quaternion.identity, 1f);
+        w.Run(5);
+        Assert.True(Host.ExceptionCount == 0, Host.LastException?.ToString());
     }
 
     [Fact]
