@@ -46,9 +46,9 @@ public class CombatTests
         });
     }
 
-    static GameWorld Play(Action<SteamCloudPrefs> save)
+    static GameWorld Play(Action<SteamCloudPrefs> save, bool debug = false)
     {
-        var w = new GameWorld(1, false, save);
+        var w = new GameWorld(1, debug, save);
         w.Run(100);
         w.Run(2, "E");
         return w;
@@ -288,9 +288,7 @@ public class CombatTests
     [Fact]
     public void AWaspMidStingStopsWhenItsTargetFalls()
     {
-        using var w = new GameWorld(1, true, In(7, 50, p => { p.bossesDefeatedCount = "1"; p.defeatedFrog = "1"; }));
-        w.Run(100);
-        w.Run(2, "E");
+        using var w = Play(In(7, 50, p => { p.bossesDefeatedCount = "1"; p.defeatedFrog = "1"; }), debug: true);
         var wasp = Enemy(w, "wasp");
         Assert.True(Approach(w, () => Pos(wasp), 1.5f, () => wasp.hostile, 600));
         Until(w, () => wasp.waspInSting, 600);
