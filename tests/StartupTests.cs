@@ -96,7 +96,7 @@ public class StartupTests : TestWorld
     }
 
     [Fact]
-    public void SaveIsReadBackAndClearDataEmptiesIt()
+    public void SaveIsReadBackWithEmptiedListsAndClearDataEmptiesIt()
     {
         StartGame();
         var local = ProgressManager.instance.LocalStorage;
@@ -110,6 +110,11 @@ public class StartupTests : TestWorld
         Assert.True(SetupManager.instance.loadedSaveFile);
         Assert.Equal(6, SetupManager.instance.playerRedLeafCount);
         Assert.Equal(new[] { 3 }, SetupManager.instance.leafCurrencyGrabbedIndex);
+
+        // A list emptied since the last save is emptied in the file too.
+        ProgressManager.instance.LocalStorage.leafCurrencyIndexGrabbed.Clear();
+        ProgressManager.instance.SaveDataToFile(false);
+        Assert.Empty(Read(SaveFile).leafCurrencyIndexGrabbed);
 
         ProgressManager.instance.ClearData(false);
         var data = ProgressManager.instance.curLoadedData;
