@@ -174,8 +174,8 @@ public class PlayerInput : MonoBehaviour
         {
             // The stick is added on top of the keyboard axis, so both together can exceed 1, e.g.
             // 1 + 1 = 2.
-            inputH += (float)inputDevices[0].LeftStickX;
-            inputV += (float)inputDevices[0].LeftStickY;
+            inputH += inputDevices[0].LeftStickX;
+            inputV += inputDevices[0].LeftStickY;
         }
 
         mouseX = Input.GetAxis("Mouse X");
@@ -183,8 +183,8 @@ public class PlayerInput : MonoBehaviour
         if (controllerConnected)
         {
             // A fully pushed right stick adds 3.5 per frame to the mouse delta.
-            mouseX += (float)inputDevices[0].RightStickX * 3.5f;
-            mouseY += (float)inputDevices[0].RightStickY * 3.5f;
+            mouseX += inputDevices[0].RightStickX * 3.5f;
+            mouseY += inputDevices[0].RightStickY * 3.5f;
         }
 
         if (controllerConnected)

@@ -69,7 +69,7 @@ public class SlugScript : MonoBehaviour {
 		for(int i=0; i<2; i++){
 			GameObject newTubeO = new GameObject("bodyTubeO"+i.ToString());
 			BasicFunctions.ResetTransform(newTubeO.transform);
-			TubeRenderer newTubeRend = (TubeRenderer)newTubeO.AddComponent<TubeRenderer>();
+			TubeRenderer newTubeRend = newTubeO.AddComponent<TubeRenderer>();
 			newTubeRend.material = bodyMat;
 			// The tube radius is the same for both segments so they meet cleanly at the shared
 			// anchor.

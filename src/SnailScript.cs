@@ -60,7 +60,7 @@ public class SnailScript : MonoBehaviour {
 		//body tube
 		GameObject newTubeO = new GameObject("bodyTubeO");
 		BasicFunctions.ResetTransform(newTubeO.transform);
-		TubeRenderer newTubeRend = (TubeRenderer)newTubeO.AddComponent<TubeRenderer>();
+		TubeRenderer newTubeRend = newTubeO.AddComponent<TubeRenderer>();
 		newTubeRend.material = bodyMat;
 		// The radius is 0.26 units.
 		float useRad = 0.25f + 0.01f;

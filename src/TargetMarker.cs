@@ -88,8 +88,8 @@ public class TargetMarker : MonoBehaviour {
 
 					// With hpMax 10 the thresholds round to 7 and 3; with hpMax 0 both are 0, so
 					// zero health already uses the last material.
-					float fracFirst = Mathf.RoundToInt((float)hpMax * 0.66f);
-					float fracSecond = Mathf.RoundToInt((float)hpMax * 0.33f);
+					float fracFirst = Mathf.RoundToInt(hpMax * 0.66f);
+					float fracSecond = Mathf.RoundToInt(hpMax * 0.33f);
 
 					if(hpCur <= fracFirst){
 						usedMat = iconMaterials[1];

@@ -98,7 +98,7 @@ public class UIBar : MonoBehaviour
             case BarType.Weapon:
                 if (myCharacter != null && myCharacter.swordWeaponScript != null)
                 {
-                    SetMaxValue((float)myCharacter.swordWeaponScript.pressureMax);
+                    SetMaxValue(myCharacter.swordWeaponScript.pressureMax);
                 }
                 break;
         }
@@ -134,11 +134,11 @@ public class UIBar : MonoBehaviour
             // _MaxValue stays 1 because _CurValue is already mapped into 0..1; the real maximum
             // goes separately in _MaxValueReal.
             barMeshRenderer.material.SetFloat("_MaxValue", 1);
-            barMeshRenderer.material.SetFloat("_MaxValueReal", (float)maxValue);
+            barMeshRenderer.material.SetFloat("_MaxValueReal", maxValue);
             barMeshRenderer.material.SetFloat("_DivideFac", 2);
 
             //figure out convert val
-            float convertVal = BasicFunctions.ConvertRange((float)curValue, 0, (float)maxValue, 0, 1);
+            float convertVal = BasicFunctions.ConvertRange(curValue, 0, maxValue, 0, 1);
             barMeshRenderer.material.SetFloat("_CurValue", convertVal);
 
             //old val

@@ -817,10 +817,10 @@ public class WeaponScript : MonoBehaviour
     public void UpdateDurability ()
     {
         // update thresholds
-        float durTotal0 = (float)durabilityMax;
+        float durTotal0 = durabilityMax;
         // Example with max 4: step 0.2, and the threshold is 1.0 at 4, 0.8 at 3, 0.4 at 1 and 0.2
         // at 0.
-        float durCur = (float)durabilityCur;
+        float durCur = durabilityCur;
 
         // steps
         durabilitySteps = 1f / (1f + durTotal0);
