@@ -632,7 +632,7 @@ public class ProgressManager : MonoBehaviour
         SteamStorage.bossesDefeatedCount = LocalStorage.bossesDefeatedCount;
 
         SteamStorage.playerGrabbedGinseng = LocalStorage.playerGrabbedGinseng;
-        // This is the only place in the shown code where progress reaches disk, apart from
+        // This is the only place in this class where progress reaches disk, apart from
         // ClearData's direct save.
         SaveLoadFile.Save(SteamStorage);
     }

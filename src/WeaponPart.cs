@@ -172,7 +172,7 @@ public class WeaponPart : MonoBehaviour
 
                                 landed = true;
 
-                                // myGameObject is never assigned in the shown code, so this call
+                                // myGameObject is never assigned by any script, so this call
                                 // depends on it being set from elsewhere.
                                 Destroy(myGameObject);
 
