@@ -2212,11 +2212,11 @@ public class CharacterMotor : MonoBehaviour {
                                             // The push grows as two characters overlap. Squared
                                             // distance 0 maps to the full 1.25, and squared
                                             // distance 1.25 maps to 0.
-                                            float diffX = BasicFunctions.ConvertRange(diff.sqrMagnitude, 0f, axisDist, axisDist, 0f);
+                                            float overlapFac = BasicFunctions.ConvertRange(diff.sqrMagnitude, 0f, axisDist, axisDist, 0f);
                                             Vector3 applyForce = (from - to).normalized;
-                                            applyForce.x *= diffX * pushPower;
-                                            applyForce.y *= diffX * pushPower;
-                                            applyForce.z *= diffX * pushPower;
+                                            applyForce.x *= overlapFac * pushPower;
+                                            applyForce.y *= overlapFac * pushPower;
+                                            applyForce.z *= overlapFac * pushPower;
                                             ApplyExternalForce(applyForce, 1f);
                                         }
                                     }
@@ -2916,8 +2916,7 @@ public class CharacterMotor : MonoBehaviour {
                 }
                 heightPos.y += heightAddCur;
             }
-            Vector3 futureHeadPos = heightPos - footPosCur;
-            footForceTarget[i] = futureHeadPos;
+            footForceTarget[i] = heightPos - footPosCur;
             footForceCur[i] = footForceTarget[i];
         }
 
@@ -3154,7 +3153,7 @@ public class CharacterMotor : MonoBehaviour {
 
         // elbow anchor
         for (int i = 0; i < elbowJointMotors.Count; i++) {
-            int arrayIndex = i == 0 ? 1 : -1;
+            int sideSign = i == 0 ? 1 : -1;
             //
             Vector3 connectedAnchor = elbowConnectedAnchorOriginal[i];
             if (elbowJointMotors[i].myConfigurableJoint != null) {
@@ -3170,13 +3169,13 @@ public class CharacterMotor : MonoBehaviour {
                     }
                     //
                     if (stunned) {
-                        connectedAnchor.x += 1.5f * -arrayIndex;
+                        connectedAnchor.x += 1.5f * -sideSign;
                         connectedAnchor.z -= 1.5f;
                         connectedAnchor.y += 1.25f;
                         float mFactor = Time.time * 10f;
                         float mFactorMag = 1f;
                         float add = Mathf.Sin(mFactor) * mFactorMag;
-                        float add2 = Mathf.Cos(mFactor) * mFactorMag * arrayIndex;
+                        float add2 = Mathf.Cos(mFactor) * mFactorMag * sideSign;
                         Vector3 addTotal = new Vector3(0f, add2, add) * Mathf.Clamp(1f + externalForceCur.magnitude * 5f, 1f, 2f);
                         connectedAnchor.x += addTotal.x;
                         connectedAnchor.y += addTotal.y;
@@ -3214,7 +3213,7 @@ public class CharacterMotor : MonoBehaviour {
 
         // hand anchor
         for (int i = 0; i < handJointMotors.Count; i++) {
-            int arrayIndex = i == 0 ? 1 : -1;
+            int sideSign = i == 0 ? 1 : -1;
             //
             Vector3 connectedAnchor = handConnectedAnchorOriginal[i];
             if (handJointMotors[i].myConfigurableJoint != null) {
@@ -3238,21 +3237,21 @@ public class CharacterMotor : MonoBehaviour {
                     if (!stunned) {
                         // Recent hit impacts push the hand along the impact direction, in the
                         // pelvis's local space.
-                        Vector3 inpt = inputJointMotors[0].myTransform.InverseTransformDirection(impactDirCur);
-                        float ipq = 4f;
-                        connectedAnchor.x += inpt.x * ipq;
-                        connectedAnchor.z += inpt.z * ipq;
+                        Vector3 impactDirLocal = inputJointMotors[0].myTransform.InverseTransformDirection(impactDirCur);
+                        float impactPushMag = 4f;
+                        connectedAnchor.x += impactDirLocal.x * impactPushMag;
+                        connectedAnchor.z += impactDirLocal.z * impactPushMag;
                     }
 
                     //
                     if (stunned) {
-                        connectedAnchor.x += 1.5f * -arrayIndex;
+                        connectedAnchor.x += 1.5f * -sideSign;
                         connectedAnchor.z -= 1.5f;
                         connectedAnchor.y += 1.25f;
                         float mFactor = Time.time * 10f;
                         float mFactorMag = 1f;
                         float add = Mathf.Sin(mFactor) * mFactorMag;
-                        float add2 = Mathf.Cos(mFactor) * mFactorMag * arrayIndex;
+                        float add2 = Mathf.Cos(mFactor) * mFactorMag * sideSign;
                         Vector3 addTotal = new Vector3(0f, add2, add) * Mathf.Clamp(1f + externalForceCur.magnitude * 5f, 1f, 2f);
                         connectedAnchor.x += addTotal.x;
                         connectedAnchor.y += addTotal.y;
@@ -3305,10 +3304,10 @@ public class CharacterMotor : MonoBehaviour {
                         connectedAnchor.z = 2f;
                         connectedAnchor.y = 2f;
                         if (!stunned) {
-                            Vector3 inpt = inputJointMotors[0].myTransform.InverseTransformDirection(impactDirCur);
-                            float ipq = 4f;
-                            connectedAnchor.x += inpt.x * ipq;
-                            connectedAnchor.z += inpt.z * ipq;
+                            Vector3 impactDirLocal = inputJointMotors[0].myTransform.InverseTransformDirection(impactDirCur);
+                            float impactPushMag = 4f;
+                            connectedAnchor.x += impactDirLocal.x * impactPushMag;
+                            connectedAnchor.z += impactDirLocal.z * impactPushMag;
                         }
                     }
 
@@ -3461,8 +3460,7 @@ public class CharacterMotor : MonoBehaviour {
             for (int i = 0; i < footJointMotors.Count; i++) {
                 //
                 bool isMe = i == legTurn;
-                int otherC = i != 0 ? 0 : 1;
-                int otherFootIndex = otherC;
+                int otherFootIndex = i != 0 ? 0 : 1;
                 float axisMulti = i == 0 ? 1f : -1f;
                 //
                 float footKickPercentCur = BasicFunctions.ConvertRange(kickCounter, 0f, kickDur * 1f, -1f, 1f);

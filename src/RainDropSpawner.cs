@@ -43,10 +43,10 @@ public class RainDropSpawner : MonoBehaviour
 
 				//spawn drop
 				Vector3 pos = myTransform.position;
-				float spwnRad = spawnRadius;
 				// Offsets fill a square of side 2·spawnRadius, not a circle.
-				pos.x += Random.Range(-spwnRad, spwnRad);
-				pos.z += Random.Range(-spwnRad, spwnRad);
+				pos.x += Random.Range(-spawnRadius, spawnRadius);
+				pos.z += Random.Range(-spawnRadius, spawnRadius);
+
 
 				RainDrop curRaindrop = PrefabManager.instance.SpawnPrefabAsGameObject(PrefabManager.instance.rainDropPrefabs[0], pos, Quaternion.identity, 0.5f).GetComponent<RainDrop>();
 
