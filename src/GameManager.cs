@@ -1202,8 +1202,7 @@ public class GameManager : MonoBehaviour
 
         menuImageEffect.enabled = false;
         inMenu = false;
-        // The pause button opens the paused menu directly. The Main state is never entered by the
-        // code shown here.
+        // The pause button opens the paused menu directly. No script enters the Main state.
         curMenuState = MenuState.Paused;
         menuOptionCur = 0;
         menuOptionHorCur = 0;
@@ -1588,10 +1587,8 @@ public class GameManager : MonoBehaviour
                     // Both bar material arrays are rebuilt on every child. The result is the same
                     // each time: the unselected array uses the base material twice, and the
                     // selected array puts the edge material in the second slot.
-                    Material[] matttt = new Material[2] { weaponsMenuBarMatBase0, weaponsMenuBarMatBase0 };
-                    Material[] matttt1 = new Material[2] { weaponsMenuBarMatBase0, weaponsMenuBarMatEdge0 };
-                    weaponsMenuBarMatSelected = matttt1;
-                    weaponsMenuBarMatUnselected = matttt;
+                    weaponsMenuBarMatSelected = new Material[2] { weaponsMenuBarMatBase0, weaponsMenuBarMatEdge0 };
+                    weaponsMenuBarMatUnselected = new Material[2] { weaponsMenuBarMatBase0, weaponsMenuBarMatBase0 };
                 }
             }
         }
@@ -1649,8 +1646,7 @@ public class GameManager : MonoBehaviour
             // Exactly one head icon is active: the one whose child index equals the look index.
             for(int i = 0; i < playerUIHeadObjects.Count; i++)
             {
-                bool bbb = i == SetupManager.instance.playerGraphicsIndex;
-                playerUIHeadObjects[i].SetActive(bbb);
+                playerUIHeadObjects[i].SetActive(i == SetupManager.instance.playerGraphicsIndex);
             }
         }
     }
@@ -1801,8 +1797,7 @@ public class GameManager : MonoBehaviour
                                 endString += minutes.ToString() + "m ";
                                 endString += seconds.ToString() + "s ";
 
-                                string finalString = endString;
-                                endText.text = finalString;
+                                endText.text = endString;
 
                                 setEndText = true;
 
@@ -2034,25 +2029,25 @@ public class GameManager : MonoBehaviour
                 {
                     // Debug weapon, spawned at the player's first joint with fixed stats and tied
                     // to the current area.
-                    WeaponScript wdnt = PrefabManager.instance
+                    WeaponScript debugWeapon = PrefabManager.instance
                         .SpawnPrefabAsGameObject(PrefabManager.instance.swordPrefabs[0], playerCharacter.inputJointMotors[0].myTransform.position, Quaternion.identity, 0.0775f).GetComponent<WeaponScript>();
 
-                    if (wdnt != null)
+                    if (debugWeapon != null)
                     {
-                        wdnt.level = 2;
-                        wdnt.damage = 6;
-                        wdnt.speed = 5;
-                        wdnt.durability = 4;
+                        debugWeapon.level = 2;
+                        debugWeapon.damage = 6;
+                        debugWeapon.speed = 5;
+                        debugWeapon.durability = 4;
 
-                        wdnt.myWeaponType = WeaponData.WeaponType.Red;
-                        wdnt.expNeeded = 0f;
-                        wdnt.expCur = 0f;
-                        wdnt.improveIndex = 0;
-                        wdnt.nameString = "debug blade";
-                        wdnt.myAreaScript = curPlayerArea;
-                        wdnt.droppedOnStart = true;
+                        debugWeapon.myWeaponType = WeaponData.WeaponType.Red;
+                        debugWeapon.expNeeded = 0f;
+                        debugWeapon.expCur = 0f;
+                        debugWeapon.improveIndex = 0;
+                        debugWeapon.nameString = "debug blade";
+                        debugWeapon.myAreaScript = curPlayerArea;
+                        debugWeapon.droppedOnStart = true;
 
-                        wdnt.Init(true, false);
+                        debugWeapon.Init(true, false);
                     }
                 }
             }
@@ -2103,8 +2098,8 @@ public class GameManager : MonoBehaviour
             // height. This keeps it inside the frame's bars.
             interactionTextLocalPosTarget.y += (screenFrameScaleOriginal.y - screenFrameScaleCur.y) * 0.2f;
 
-            float cttTarget = 10f;
-            interactionTextLocalPosCur = Vector3.Lerp(interactionTextLocalPosCur, interactionTextLocalPosTarget, cttTarget * Time.deltaTime);
+            float lerpSpd = 10f;
+            interactionTextLocalPosCur = Vector3.Lerp(interactionTextLocalPosCur, interactionTextLocalPosTarget, lerpSpd * Time.deltaTime);
             interactionTextContainerTransform.localPosition = interactionTextLocalPosCur;
         }
 
@@ -2113,8 +2108,8 @@ public class GameManager : MonoBehaviour
             interactionTextTransformLocalPosTarget = interactionTextTransformLocalPosOriginal;
             interactionTextTransformLocalPosTarget.y += (screenFrameScaleOriginal.y - screenFrameScaleCur.y) * 0.2f;
 
-            float cttTarget = 10f;
-            interactionTextTransformLocalPosCur = Vector3.Lerp(interactionTextTransformLocalPosCur, interactionTextTransformLocalPosTarget, cttTarget * Time.deltaTime);
+            float lerpSpd = 10f;
+            interactionTextTransformLocalPosCur = Vector3.Lerp(interactionTextTransformLocalPosCur, interactionTextTransformLocalPosTarget, lerpSpd * Time.deltaTime);
             interactionTextTransform.localPosition = interactionTextTransformLocalPosCur;
         }
 
@@ -2557,9 +2552,9 @@ public class GameManager : MonoBehaviour
         {
             // Camera side offset eases toward the monologue target during a monologue and back to
             // 0 otherwise. It is frozen while the menu is open.
-            float threfase0 = playerInMonologue ? camMonologueOffXTarget : 0;
-            float threfase = 2.5f;
-            camMonologueOffXCur = Mathf.Lerp(camMonologueOffXCur, threfase0, threfase * Time.deltaTime);
+            float camOffXTarget = playerInMonologue ? camMonologueOffXTarget : 0;
+            float camOffXLerpSpd = 2.5f;
+            camMonologueOffXCur = Mathf.Lerp(camMonologueOffXCur, camOffXTarget, camOffXLerpSpd * Time.deltaTime);
         }
 
         //doors open up to another area
@@ -3478,8 +3473,7 @@ public class GameManager : MonoBehaviour
                         MeshRenderer mrttt = weaponsMenuOptionBackMeshRenderers[i];
                         if (mrttt != null)
                         {
-                            Material[] mattttz = isEquipped ? weaponsMenuBarMatSelected : weaponsMenuBarMatUnselected;
-                            mrttt.materials = mattttz;
+                            mrttt.materials = isEquipped ? weaponsMenuBarMatSelected : weaponsMenuBarMatUnselected;
                         }
                     }
 
@@ -3596,8 +3590,8 @@ public class GameManager : MonoBehaviour
                 {
                     vjttt.CurveScale = 1f;
                 }
-                // Written back in case VertexJitter is a value type. For a class, this line has no
-                // effect.
+                // VertexJitter is a class, so this write-back changes nothing.
+
                 pausedMenuVertexJitters[i] = vjttt;
 
                 //text
