@@ -103,9 +103,9 @@ public class DamageMarker : MonoBehaviour{
 				// The wiggle angle follows the drift speed, so the text stops wobbling once it
 				// settles.
 				float wiggle = 900f * forceAddCur.magnitude;
-				float somethin = Mathf.Sin(freq) * wiggle;
+				float wiggleAngle = Mathf.Sin(freq) * wiggle;
 				
-				myTextTransform.localRotation = textRotOriginal * Quaternion.Euler(0f, 0f, somethin);
+				myTextTransform.localRotation = textRotOriginal * Quaternion.Euler(0f, 0f, wiggleAngle);
 				
 			}
 			

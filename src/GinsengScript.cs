@@ -99,11 +99,11 @@ public class GinsengScript : MonoBehaviour
 
             posTarget = posOriginal;
 
-            float wiggleA = Time.time * 6;
-            float wiggleB = 0.075f;
-            float wiggleC = Mathf.Sin(wiggleA) * wiggleB;
+            float bobFreq = Time.time * 6;
+            float bobAmp = 0.075f;
+            float bobDisp = Mathf.Sin(bobFreq) * bobAmp;
             // Bob of plus or minus 0.075 units, with a period of 2π/6, about 1.05 seconds.
-            posTarget.y += wiggleC;
+            posTarget.y += bobDisp;
 
             // forceAddTarget decays toward zero and forceAddCur eases after it, so a push fades
             // out smoothly rather than stopping dead.

@@ -222,13 +222,13 @@ public class HeadScript : MonoBehaviour
 
             // Idle sway for UI heads of plus or minus 10 degrees around the original rotation,
             // with a period of about 8.4 seconds.
-            float a = Time.time;
-            a *= rotSpeed;
+            float swayTime = Time.time;
+            swayTime *= rotSpeed;
             
-            float b = 10;
+            float swayMax = 10;
 
-            float c = Mathf.Sin(a) * b;
-            myTransform.localRotation = originalRotation * Quaternion.Euler(0, c, 0);
+            float swayAngle = Mathf.Sin(swayTime) * swayMax;
+            myTransform.localRotation = originalRotation * Quaternion.Euler(0, swayAngle, 0);
         }
 
         if(myCharacter != null)
@@ -244,9 +244,10 @@ public class HeadScript : MonoBehaviour
                     Vector3 posB = GameManager.instance.brotherOutroCharacter.headTransform.position;
                     posB += Vector3.up * 0.05f;
                     
-                    Quaternion rotAOO = Quaternion.LookRotation((posB - posA).normalized);
+                    Quaternion lookRot = Quaternion.LookRotation((posB - posA).normalized);
 
-                    myTransform.rotation = rotAOO;
+                    myTransform.rotation = lookRot;
+
                 }
             }
         }

@@ -108,10 +108,10 @@ public class HealthUpgrade : MonoBehaviour
 
             // Same bob as the ginseng but slower, at about 1.26 seconds a cycle. There is no wall
             // linecast, so a push can carry it through geometry.
-            float wiggleA = Time.time * 5;
-            float wiggleB = 0.075f;
-            float wiggleC = Mathf.Sin(wiggleA) * wiggleB;
-            posTarget.y += wiggleC;
+            float bobFreq = Time.time * 5;
+            float bobAmp = 0.075f;
+            float bobDisp = Mathf.Sin(bobFreq) * bobAmp;
+            posTarget.y += bobDisp;
 
             forceAddTarget = Vector3.Lerp(forceAddTarget, Vector3.zero, 5 * Time.deltaTime);
             forceAddCur = Vector3.Lerp(forceAddCur, forceAddTarget, 10 * Time.deltaTime);

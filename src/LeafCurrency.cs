@@ -165,8 +165,8 @@ public class LeafCurrency : MonoBehaviour
             }
             Debug.DrawLine(linecastStart, linecastEnd, Color.red);
 
-            float maxValue = 10f;
-            posCur = Vector3.Lerp(posCur, posTarget, maxValue * Time.deltaTime);
+            float lerpSpeed = 10f;
+            posCur = Vector3.Lerp(posCur, posTarget, lerpSpeed * Time.deltaTime);
             myTransform.position = posCur;
 
             float rotVel = 150f * Time.deltaTime;

@@ -342,7 +342,7 @@ public class NpcText : MonoBehaviour
                 break;
             case TextType.HeavyBug:
 
-                Transform someInputMotorTransform = GameManager.instance.heavyBugCharacter.inputJointMotors[0].myTransform;
+                Transform heavyInputMotorTransform = GameManager.instance.heavyBugCharacter.inputJointMotors[0].myTransform;
 
                 myTextData.Add(new List<NpcTextData>());
                 myTextData[0].Add(new NpcTextData { stringDisplay = "ah.. hello..", backMeshIndex = 0, myProgressType = NpcTextData.ProgressType.Time, timerDur = sleepDur, charVisRate = 1 });
@@ -514,7 +514,7 @@ public class NpcText : MonoBehaviour
                 break;
             case TextType.Ambush:
 
-                Transform dontWrite = GameManager.instance.ambushLeaderCharacter.inputJointMotors[0].myTransform;
+                Transform ambushInputMotorTransform = GameManager.instance.ambushLeaderCharacter.inputJointMotors[0].myTransform;
                 
                 myTextData.Add(new List<NpcTextData>());
                 myTextData[0].Add(new NpcTextData { stringDisplay = "THERE THEY ARE!!!", backMeshIndex = 2, myProgressType = NpcTextData.ProgressType.Time, timerDur = sleepDur, charVisRate = 1 });   
@@ -1349,20 +1349,20 @@ public class NpcText : MonoBehaviour
                                         // step past the branch without choosing one.
                                         if (dat.myProgressType != NpcTextData.ProgressType.Currency && dat.myProgressType != NpcTextData.ProgressType.Choice)
                                         {
-                                            bool propSkipActivated = true;
+                                            bool canSkip = true;
                                             bool skipActivated = false;
                                             // The intro can be skipped only when canSkipIntro is
                                             // set. The outro can never be skipped.
                                             if (GameManager.instance.playerInIntro == true && SetupManager.instance.canSkipIntro == false)
                                             {
-                                                propSkipActivated = false;
+                                                canSkip = false;
                                             }
                                             if (GameManager.instance.playerInOutro == true)
                                             {
-                                                propSkipActivated = false;
+                                                canSkip = false;
                                             }
 
-                                            if (propSkipActivated == true)
+                                            if (canSkip == true)
                                             {
                                                 string interactString = "E - SKIP";
                                                 
@@ -1823,8 +1823,8 @@ public class NpcText : MonoBehaviour
 
                         // Distance is measured to the camera's plane, not to its position, so
                         // bubbles at the edge of the screen scale the same as ones in the center.
-                        Plane playerPlane = new Plane(camToFocus.forward, camToFocus.position);
-                        float dst = playerPlane.GetDistanceToPoint(myTransform.position);
+                        Plane camPlane = new Plane(camToFocus.forward, camToFocus.position);
+                        float dst = camPlane.GetDistanceToPoint(myTransform.position);
                         // Scale grows with that distance so the on-screen size stays the same. For
                         // example, distance 10 and objectScale 0.05 give half of initialScale.
                         myTransform.localScale = initialScale * dst * objectScaleUse;

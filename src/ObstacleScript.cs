@@ -23,7 +23,7 @@ public class ObstacleScript : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        bool disableBoxCollider = true;
+        bool enableBoxCollider = true;
 
         //determine if we are in my area
         if (myAreaScript == GameManager.instance.curPlayerArea)
@@ -32,7 +32,7 @@ public class ObstacleScript : MonoBehaviour
             if (GameManager.instance.playerCharacter.inDodge)
             {
                 // Dodging only matters while the player is in this obstacle's area.
-                disableBoxCollider = false;
+                enableBoxCollider = false;
             }
 
             float raycastDist = 10;
@@ -51,12 +51,11 @@ public class ObstacleScript : MonoBehaviour
             // Within 0.425 units of the line the collider switches off, letting the player pass.
             if (Mathf.Abs(checkDist) <= .425f)
             {
-                disableBoxCollider = false;
+                enableBoxCollider = false;
             }
         }
 
-        // The flag is written straight to enabled, so true keeps the collider solid and false
-        // switches it off.
-        myBoxCollider.enabled = disableBoxCollider;
+        myBoxCollider.enabled
+ = enableBoxCollider;
     }
 }

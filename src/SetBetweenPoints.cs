@@ -20,9 +20,9 @@ public class SetBetweenPoints : MonoBehaviour
         var a = pointA.position;
         var b = pointB.position;
         // Half the span, e.g. points 4 units apart give 2.
-        var r = BasicFunctions.LerpByDistance(a, b, Vector3.Distance(a, b) * 0.5f);
-        myTransform.position = r;
-        Debug.DrawLine(r, r + Vector3.up * 0.5f, Color.cyan);
+        var midPoint = BasicFunctions.LerpByDistance(a, b, Vector3.Distance(a, b) * 0.5f);
+        myTransform.position = midPoint;
+        Debug.DrawLine(midPoint, midPoint + Vector3.up * 0.5f, Color.cyan);
     }
 
 }

@@ -265,7 +265,7 @@ public class WeaponMarker : MonoBehaviour
                         int spdDiff = targetWeapon.speed - curEquipped.speed;
                         int durDiff = targetWeapon.durability - curEquipped.durability;
 
-                        bool positiveLvlDiff = true;
+                        bool nonZeroLvlDiff = true;
                         // A zero difference shows "~" with no number; otherwise the sign is
                         // followed by the magnitude, e.g. damage 12 against equipped 15 gives "DMG
                         // -3".
@@ -273,59 +273,59 @@ public class WeaponMarker : MonoBehaviour
                         if (lvlDiff == 0)
                         {
                             lvlSign = "~";
-                            positiveLvlDiff = false;
+                            nonZeroLvlDiff = false;
                         }
 
-                        bool positiveDmgDiff = true;
+                        bool nonZeroDmgDiff = true;
                         string dmgSign = dmgDiff > 0 ? "+" : "-";
                         if (dmgDiff == 0)
                         {
                             dmgSign = "~";
-                            positiveDmgDiff = false;
+                            nonZeroDmgDiff = false;
                         }
 
-                        bool positiveSpdDiff = true;
+                        bool nonZeroSpdDiff = true;
                         string spdSign = spdDiff > 0 ? "+" : "-";
                         if (spdDiff == 0)
                         {
                             spdSign = "~";
-                            positiveSpdDiff = false;
+                            nonZeroSpdDiff = false;
                         }
 
-                        bool positiveDurDiff = true;
+                        bool nonZeroDurDiff = true;
                         string durSign = durDiff > 0 ? "+" : "-";
                         if (durDiff == 0)
                         {
                             durSign = "~";
-                            positiveDurDiff = false;
+                            nonZeroDurDiff = false;
                         }
 
                         string content = "LVL " + lvlSign;
-                        // Despite the name, the positive flag is true for any non-zero difference,
-                        // negative ones included, and only controls whether the number is
-                        // appended.
-                        if (positiveLvlDiff)
+                        // The flag is true for any non-zero difference, negative ones included,
+                        // and only controls whether the number is appended.
+
+                        if (nonZeroLvlDiff)
                         {
                             content += Mathf.Abs(lvlDiff).ToString();
                         }
 
                         content += "\n";
                         content += "DMG " + dmgSign;
-                        if (positiveDmgDiff)
+                        if (nonZeroDmgDiff)
                         {
                             content += Mathf.Abs(dmgDiff).ToString();
                         }
 
                         content += "\n";
                         content += "SPD " + spdSign;
-                        if (positiveSpdDiff)
+                        if (nonZeroSpdDiff)
                         {
                             content += Mathf.Abs(spdDiff).ToString();
                         }
 
                         content += "\n";
                         content += "DUR " + durSign;
-                        if (positiveDurDiff)
+                        if (nonZeroDurDiff)
                         {
                             content += Mathf.Abs(durDiff).ToString();
                         }
