@@ -3591,7 +3591,6 @@ public class GameManager : MonoBehaviour
                     vjttt.CurveScale = 1f;
                 }
                 // VertexJitter is a class, so this write-back changes nothing.
-
                 pausedMenuVertexJitters[i] = vjttt;
 
                 //text

@@ -247,7 +247,6 @@ public class HeadScript : MonoBehaviour
                     Quaternion lookRot = Quaternion.LookRotation((posB - posA).normalized);
 
                     myTransform.rotation = lookRot;
-
                 }
             }
         }

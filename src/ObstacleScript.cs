@@ -55,7 +55,6 @@ public class ObstacleScript : MonoBehaviour
             }
         }
 
-        myBoxCollider.enabled
- = enableBoxCollider;
+        myBoxCollider.enabled = enableBoxCollider;
     }
 }

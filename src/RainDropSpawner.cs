@@ -47,7 +47,6 @@ public class RainDropSpawner : MonoBehaviour
 				pos.x += Random.Range(-spawnRadius, spawnRadius);
 				pos.z += Random.Range(-spawnRadius, spawnRadius);
 
-
 				RainDrop curRaindrop = PrefabManager.instance.SpawnPrefabAsGameObject(PrefabManager.instance.rainDropPrefabs[0], pos, Quaternion.identity, 0.5f).GetComponent<RainDrop>();
 
                 if (curRaindrop != null)

@@ -303,7 +303,6 @@ public class WeaponMarker : MonoBehaviour
                         string content = "LVL " + lvlSign;
                         // The flag is true for any non-zero difference, negative ones included,
                         // and only controls whether the number is appended.
-
                         if (nonZeroLvlDiff)
                         {
                             content += Mathf.Abs(lvlDiff).ToString();
